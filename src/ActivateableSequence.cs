@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// No behavior beyond Activateable.
+/// </summary>
+public class ActivateableSequence : Activateable 
+{
+
+}

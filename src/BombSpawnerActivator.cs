@@ -1,0 +1,35 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ActivateableInteract))]
+public class BombSpawnerActivator : EntityInteractable {
+
+	public Color inactiveColor;
+
+	Activateable activateable;
+
+	public void OnEnable() {
+		activateable.OnActivate += OnActivate;
+	}
+
+	public void OnDisable() {
+		activateable.OnActivate -= OnActivate;
+	}
+
+	public override void Awake()
+	{
+		base.Awake();
+		activateable = GetComponent<Activateable>();
+	}
+
+	void OnActivate(bool activated, bool restore) {
+		// The flag is static, so this switches every bomb spawner in the scene at once.
+		BombSpawner.Spawners_Activated = activated;
+		UpdateSprite();
+	}
+
+	void UpdateSprite() {
+		// Assumes the sprite is a tk2dBaseSprite; any other type gives null here.
+		tk2dBaseSprite thissprite = sp as tk2dBaseSprite;
+		thissprite.color = activateable.activated ? Color.white : inactiveColor;
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Uses CharacterGem behaviour unchanged.
+/// </summary>
+public class Pearl : CharacterGem {
+
+}
