@@ -76,8 +76,8 @@ public class AmethystRoll : CharacterSkill, IHitColliderPassthrough {
 		owner.PlayAnim("Spindash", false, false);
 
 		float windTimer = 1.0f;
-		// Upward gestures turn the mechanism one way (1), anything else the other (0).
-		int direction = spinDir.y > 0 ? 1 : 0;
+		// Upward gestures turn the mechanism one way (1), anything else the other (-1).
+		int direction = spinDir.y > 0 ? 1 : -1;
 		// Winds every frame for one second.
 		while (windTimer > 0) {
 			windupTarget.Wind(direction);

@@ -389,7 +389,7 @@ public class CharacterManager : MonoBehaviour
 				CharacterEntity ch = null;
 
 				//Select Character (based on shape)
-				if(gData.shape == GestureShape.Tap || gData.shape == GestureShape.None){ //Input lockout
+				if(gData.shape == GestureShape.Unknown || gData.shape == GestureShape.None){ //Input lockout
 					//Ignore
 				}
 				else{ //All others skills

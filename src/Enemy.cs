@@ -623,6 +623,6 @@ public class Enemy : EntityMobile, IBubbleTarget {
 
 	public override void OnDestroy() {
 		base.OnDestroy();
-		GM.S.RemoveLoopSource(effectSrc);
+		GM.S.RemoveLoopSource(walkingEffectSrc);
 	}
 }

@@ -9,7 +9,7 @@ public class JumpSpawn : MoveSpawn
     {
         float time = Random.Range(0.9f, 1.1f);
         // The linear move and the up and down hop are blendable, so they add together into an arc.
-        var t = e.transform.DOBlendableLocalMoveBy(e.pos + movePos, time).SetEase(Ease.Linear);
+        var t = e.transform.DOBlendableLocalMoveBy(movePos, time).SetEase(Ease.Linear);
         Sequence s = DOTween.Sequence();
         // Up 2 and back 2 cancel out, so only the linear move changes the final position.
         s.Append(e.transform.DOBlendableLocalMoveBy(new Vector3(0,2,-2), time/2).SetEase(Ease.OutSine));

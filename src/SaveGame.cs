@@ -168,8 +168,7 @@ public class SaveGame {
 	}
 
 	public bool CharacterUnlocked(CharacterManager.Characters charId) {
-		// Always returns true. The unlock events are written but not read here.
-		return true;
+		return this.GetEvent("Character_" + charId, false);
 	}
 
 	public void UnlockCharacter(CharacterManager.Characters charId) {

@@ -20,7 +20,7 @@ public class Steven : CharacterEntity
 
     public override int Health {
         get {
-            return -health;
+            return health;
         }
         set {
             health = Mathf.Clamp(value, 0, maxHealth);

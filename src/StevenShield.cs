@@ -148,6 +148,7 @@ public class StevenShield : CharacterSkill
                     // No slash target yet, use this one
                     if (connieTarget == null) {
                         isClosestTarget = true;
+                        foundEnemy = hit is Enemy;
                     }
 
                     else {

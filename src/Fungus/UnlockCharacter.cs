@@ -35,8 +35,9 @@ namespace Fungus
                 }
             }
 
-            // The unlock and spawn are handed to the character manager. The dialog continues at
-            // once, without waiting for the spawn.
+            // The unlock is saved and the spawn handed to the character manager. The dialog
+            // continues at once, without waiting for the spawn.
+            GM.SG.UnlockCharacter(character);
             GM.C.DialogSpawnCharacter(character, movePosition);
             Continue();
         }
