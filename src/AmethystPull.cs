@@ -158,7 +158,7 @@ public class AmethystPull : CharacterSkill {
 
 		if (targetEntity != null) {
 			if (pullableTarget != null) {
-				pullableTarget.Pull(owner);
+				pullableTarget.Pull(owner, false);
 			} else if (throwableTarget != null) {
 				Enemy pullTargetEnemy = throwableTarget.entity as Enemy;
 				if (pullTargetEnemy != null) {

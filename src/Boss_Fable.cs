@@ -317,7 +317,7 @@ public class Boss_Fable : Enemy {
     public void OnProjectileHit (Collider2D coll) {
     	CharacterEntity steven = coll.GetComponent<CharacterEntity> ();
     	if (steven != null) {
-    		steven.Hit (this, DamageType.Default);
+    		steven.Hit (this, DamageType.Default, damage);
     	}
     }
 
@@ -404,7 +404,7 @@ public class Boss_Fable : Enemy {
     	// mid-round.
     	foreach (Bomb bomb in bombs) {
     		if (bomb != null) {
-        		bomb.Hit (this, DamageType.Default);
+        		bomb.Hit (this, DamageType.Default, damage);
     		}
     	}
 
@@ -421,7 +421,7 @@ public class Boss_Fable : Enemy {
     }
 
     public void OnTrapHit () {
-    	GM.C.Get (CharacterManager.Characters.Steven).Hit (this, DamageType.Default);
+    	GM.C.Get (CharacterManager.Characters.Steven).Hit (this, DamageType.Default, damage);
     }
 	#endregion
 

@@ -315,7 +315,7 @@ public class Boss_Jasper : Enemy, IHitColliderPassthrough
                         {
                             // Only the block that stays gets its collider written into the
                             // pathfinding grid.
-                            Entity.UpdateAstarBounds(bcol);
+                            Entity.UpdateAstarBounds(bcol, true);
                             blockActive = block;
                         }
                         else

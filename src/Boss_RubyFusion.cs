@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using SomaticFrameworkExtensions;
 using Spine.Unity;
 
 /// <summary>
@@ -356,7 +355,7 @@ public class Boss_RubyFusion : Enemy
     {
         SplitEnded = false;
         GM.S.PlayEffectOnce(unfuseSnd);
-        PlayAnim("Fuse", false, playbackBackwards: true);
+        PlayAnim("Fuse", false, true);
 
         yield return new WaitForSeconds(0.4f);
         skAnim.state.TimeScale = 0;
@@ -429,7 +428,7 @@ public class Boss_RubyFusion : Enemy
         yield return new WaitForSeconds(1);
         GM.C.CamFlash();
         r.enabled = true;
-        PlayAnim("Fuse", false, playbackBackwards: true);
+        PlayAnim("Fuse", false, true);
         yield return WaitForAnim();
 
         fsm.ChangeState(States.Scanning);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SomaticFrameworkExtensions;
 
 public class Boss_Waypoint : MonoBehaviour
 {

@@ -153,7 +153,7 @@ public class CharacterGem : CharacterEntity {
 
 		// The enemy may be destroyed during the 0.2 s wait.
 		if (attackTarget != null) {
-			attackTarget.Hit(this, DamageType.Taunt);
+			attackTarget.Hit(this, DamageType.Taunt, 0);
 		}
 
 		attackTimer = meleeInterval;

@@ -81,7 +81,7 @@ public class CharacterManager : MonoBehaviour
 				if((ZoneManager.nextZone == "Zone_Barn" || ZoneManager.nextZone == "Cutscene_End") && cInstance.IsGem) continue; //dont spawn the gems if this zone is the barn
 				cInstance.name = c.name;
 				chars[(int)cInstance.id] = cInstance;
-				cInstance.transform.position = GM.Z.zoneEntrance.transform.position + UnityEngine.Random.insideUnitCircle * .05f;
+				cInstance.transform.position = GM.Z.zoneEntrance.transform.position + (Vector3)UnityEngine.Random.insideUnitCircle * .05f;
 
 				if(cInstance.IsGem){
 					//Special Characters

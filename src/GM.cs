@@ -55,5 +55,5 @@ public static class GM
     /// <summary>
     /// Book and Game both run Update's death check; node transitions run only in Game.
     /// </summary>
-    public enum GameState { Loading, Transition, Game, Book, Dialog, QuickTravel, Paused };
+    public enum GameState { Loading, Transition, Game, Book, Dialog, QuickTravel, Paused, Dead };
 }

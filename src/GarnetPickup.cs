@@ -109,7 +109,7 @@ public class GarnetPickup : CharacterSkill {
 	public void DropThrowable() {
 		if (grabbedThrowable != null) {
 			// A drop throws toward one unit ahead of the owner with no target.
-			StartCoroutine(ThrowRoutine(new GestureData(GestureShape.DownArrow, owner.pos, owner.pos + owner.Facing.normalized), null, true));
+			StartCoroutine(ThrowRoutine(new GestureData(GestureShape.DownArrow, owner.pos, owner.pos + owner.Facing.normalized, null, true), null, true));
 		}
 	}
 

@@ -79,7 +79,7 @@ public class MapUI : MonoBehaviour {
         roomSize.y += 20;
         // Offset centres the grid on the origin. Example: 10 nodes wide with padded width 105
         // shifts everything left by 525.
-        roomOffset = new Vector2(roomSize.x * settings.layout.nodesX / 2, roomSize.y * settings.layout.nodesY / 2);
+        roomOffset = new Vector2(roomSize.x * settings.zone.layout.nodesX / 2, roomSize.y * settings.zone.layout.nodesY / 2);
         roomColor = roomPrefab.GetComponent<Image>().color;
 
         rooms = new List<MapIcon>();

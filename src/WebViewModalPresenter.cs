@@ -144,6 +144,7 @@ public class WebViewModalPresenter : MonoBehaviour
         if (success) {
 
             _webView.Show(false, UniWebViewTransitionEdge.None, 0.4f);
+            legalContent.CacheBoth();
             // Reapplying the fragment through JavaScript scrolls to the section, e.g.
             // "...priv_tou.html#textBox_priv_a" jumps to textBox_priv_a.
             char splitSeparator = '#';

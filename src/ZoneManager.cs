@@ -304,6 +304,7 @@ public class ZoneManager : MonoBehaviour {
 	}
 
 	void ChangeNode(int nodeX, int nodeY) {
+		if (OnNodeChange != null) OnNodeChange (CurrentNode, NodeChange.Exit);
 		// A merged cell resolves to its merge parent, which holds the combined room.
 		Node nodeCheck = zone [nodeX, nodeY];
 		if (nodeCheck.Merged) {
@@ -374,6 +375,7 @@ public class ZoneManager : MonoBehaviour {
 		GM.state = GM.GameState.Transition;
 		if (OnNodeChange != null) {
 			OnNodeChange (node, NodeChange.Start);
+			OnNodeChange (node, NodeChange.Show);
 		}
 	}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Fungus;
-using Saving;
 
 // Store event state in SaveGame
 

@@ -1,0 +1,21 @@
+// The start: registers the scenes and assets, loads "CN_Intro", runs frames at a fixed 1/60 s and plays a script of input.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+        Scenes.RegisterAll();
+        Commands.Start();
+        string line;
+        // Stops at "quit", at the end of the input, or when the game quits itself (Application.Quit).
+        while (!Engine.HasQuit && (line = input.ReadLine()) != null) {
+            if (!Commands.Run(line)) break;
+        }
+        Commands.Quit();
+        return 0;
+    }
+}

@@ -1,0 +1,10 @@
+public enum DamageType {
+	Default,
+	Shield,
+	Smash,
+	Pull,
+	Heal,
+	Taunt,
+	Throw,
+	Fire
+}

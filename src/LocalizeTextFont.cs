@@ -1,0 +1,25 @@
+using UnityEngine;
+using TMPro;
+
+/// <summary>
+/// Gives the texts on this object and below it the current language's font, if it has one.
+/// </summary>
+public class LocalizeTextFont : MonoBehaviour {
+
+	public void Start() {
+		Localize(this, GM.L.localizedFont, true);
+	}
+
+	/// <summary>
+	/// A null font keeps the texts' own fonts; includeChildren also covers the texts below target.
+	/// </summary>
+	public static void Localize(Component target, TMP_FontAsset font, bool includeChildren) {
+		if (font == null) {
+			return;
+		}
+		TextMeshProUGUI[] texts = includeChildren ? target.GetComponentsInChildren<TextMeshProUGUI>() : target.GetComponents<TextMeshProUGUI>();
+		foreach (TextMeshProUGUI text in texts) {
+			text.font = font;
+		}
+	}
+}

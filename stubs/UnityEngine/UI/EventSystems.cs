@@ -1,0 +1,34 @@
+// Stand-in for the game engine's (UnityEngine.EventSystems) event system: pointer data and handler interfaces; UI raycasts hit nothing, since nothing is drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+
+        void OnEnable() { current = this; }
+
+        void OnDisable() { if (current == this) current = null; }
+
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+        }
+    }
+
+    public class PointerEventData
+    {
+        public Vector2 position { get; set; }
+
+        public PointerEventData(EventSystem eventSystem) { }
+    }
+
+    public struct RaycastResult { }
+
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
+}
