@@ -32,6 +32,26 @@ public abstract class GameTest : IDisposable
         return (SaveGame)Activator.CreateInstance(typeof(SaveGame), true);
     }
 
+    /// <summary>Runs frames at the host's step until the condition holds; false if it never did within the time.</summary>
+    protected static bool RunUntil(Func<bool> done, float seconds = 10f)
+    {
+        for (float t = 0; t < seconds; t += Commands.DT) {
+            if (done()) return true;
+            Commands.Frame();
+        }
+        return done();
+    }
+
+    /// <summary>Loads the game scene with the zone at the entrance, as ZoneManager does, and waits until play starts.</summary>
+    protected static void EnterZone(string zone, string entrance = "Default")
+    {
+        Scenes.RegisterAll();
+        ZoneManager.nextZone = zone;
+        ZoneManager.nextZoneEntrance = entrance;
+        Commands.Start("Zone");
+        Assert.True(RunUntil(() => GM.state == GM.GameState.Game), "zone " + zone + " did not start");
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();
