@@ -20,6 +20,7 @@ public static class Scenes
         Engine.RegisterScene("Zone", Zone);
         Engine.RegisterScene("Cutscene_Intro1", Cutscene_Intro1);
         Engine.RegisterScene("Zone_Barn", Zone_Barn);
+        Puzzles.Register(); Collectibles.Register();
     }
 
     // ---- boot ----
@@ -262,6 +263,7 @@ public static class Scenes
             new ItemSpec { id = GM.ITEM_HEART_CONTAINER, icon = Build.Sprite("HeartContainerIcon"), max = 0 },
             new ItemSpec { id = GM.ITEM_PALS_COUNT, icon = Build.Sprite("PalsIcon"), max = 0 },
         };
+        ui.itemData.items = Collectibles.Items(ui.itemData.items);
         ui.itemSlots = new ItemSlotUI[8];
         for (int i = 0; i < ui.itemSlots.Length; i++) {
             var slot = Build.Ui("ItemSlot" + i, root).gameObject.AddComponent<ItemSlotUI>();
@@ -321,6 +323,7 @@ public static class Scenes
         ui.palData = ScriptableObject.CreateInstance<PalsSpec>();
         ui.palData.name = "PalsSpec";
         ui.palData.pals = new PalSpec[0];
+        ui.palData.pals = Collectibles.Pals();
         var button = UiPrefab("PalButton", new Vector2(80, 80)).gameObject.AddComponent<PalsButtonUI>();
         button.icon = Build.Image("Icon", button.transform);
         button.text = Build.Ui("Text", button.transform).gameObject.AddComponent<Text>();
