@@ -108,7 +108,7 @@ public static class Characters
 
         var bubble = s.gameObject.AddComponent<StevenBubble>();
         bubble.range = 10f;
-        bubble.bubbleMask = Mask("Enemy");
+        bubble.bubbleMask = Mask("EnemyGem");
         bubble.maxRadius = 3f;
         bubble.bubbleSnd = Build.Clip("Bubble");
 

@@ -9,7 +9,7 @@ public static class Program
     {
         TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
         Scenes.RegisterAll();
-        Commands.Start();
+        Commands.Start(Environment.GetEnvironmentVariable("HOST_SCENE") ?? "CN_Intro");  // HOST_SCENE: a scene started directly (e.g. DialogTest)
         string line;
         // Stops at "quit", at the end of the input, or when the game quits itself (Application.Quit).
         while (!Engine.HasQuit && (line = input.ReadLine()) != null) {

@@ -21,6 +21,11 @@ public static class Scenes
         Engine.RegisterScene("Cutscene_Intro1", Cutscene_Intro1);
         Engine.RegisterScene("Zone_Barn", Zone_Barn);
         Puzzles.Register(); Collectibles.Register();
+        Enemies.Register(); Bosses.Register();
+        CharactersZone.Register();
+        Zones.Register();
+        Dialogs.Register(); Book.Register();
+        DebugTools.Register();
     }
 
     // ---- boot ----
@@ -169,6 +174,7 @@ public static class Scenes
         follow.flashImage.color = Color.clear;
         ZoneUI(c);
         QuickTravelUI(c);
+        DebugTools.Zone(c);
         LoadingUI(c);
         Build.Finish();
     }
@@ -405,6 +411,8 @@ public static class Scenes
         Entrance("Default", new Vector2(8f, 4.5f));
         Entrance("Door", new Vector2(40f, 4.5f));
         Music("Barn");
+        CharactersZone.Exit(new Vector2(1.5f, 4.5f));
+        Zones.BarnExit(new Vector2(46.5f, 4.5f));
         Build.Finish();
     }
 

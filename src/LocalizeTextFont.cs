@@ -11,13 +11,13 @@ public class LocalizeTextFont : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A null font keeps the texts' own fonts; includeChildren also covers the texts below target.
+	/// A null font keeps the texts' own fonts; includeInactive also covers hidden texts.
 	/// </summary>
-	public static void Localize(Component target, TMP_FontAsset font, bool includeChildren) {
+	public static void Localize(Component target, TMP_FontAsset font, bool includeInactive) {
 		if (font == null) {
 			return;
 		}
-		TextMeshProUGUI[] texts = includeChildren ? target.GetComponentsInChildren<TextMeshProUGUI>() : target.GetComponents<TextMeshProUGUI>();
+		TextMeshProUGUI[] texts = target.GetComponentsInChildren<TextMeshProUGUI>(includeInactive);
 		foreach (TextMeshProUGUI text in texts) {
 			text.font = font;
 		}

@@ -281,6 +281,8 @@ public class SoundManager : MonoBehaviour {
 
 	Tween lowPassTween;
 	public void LowPassOn() {
+		// A zone load's DOTween.KillAll also kills this kept tween, so it is made again when gone.
+		if (!lowPassTween.IsActive ()) Start ();
 		lowPassTween.PlayForward ();
 	}
 

@@ -34,6 +34,7 @@ namespace DG.Tweening
         public static void Complete(this Tween t) { t.Complete(); }
         public static void Kill(this Tween t, bool complete = false) { t.Kill(complete); }
         public static bool IsPlaying(this Tween t) { return t.active && t.isPlaying; }
+        public static bool IsActive(this Tween t) { return t != null && t.active; }
 
         // Ends when the tween completes or is killed.
         public static CustomYieldInstruction WaitForCompletion(this Tween t) { return new TweenWait(() => t.active && !t.isComplete); }

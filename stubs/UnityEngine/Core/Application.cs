@@ -34,9 +34,7 @@ namespace UnityEngine
             Console.WriteLine("[t=" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "] " + tag + (message == null ? "Null" : message.ToString()));
         }
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogWarning(object message) { Write("WARNING: ", message); }
-        public static void LogWarning(object message, Object context) { Write("WARNING: ", message); }
         public static void LogError(object message) { Write("ERROR: ", message); }
         public static void LogError(object message, Object context) { Write("ERROR: ", message); }
         public static void LogException(Exception exception) { Write("ERROR: ", exception); }

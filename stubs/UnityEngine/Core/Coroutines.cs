@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal string methodName;
         internal bool done;
         internal Engine.Wait wait;
         internal double until;
@@ -40,7 +39,7 @@ namespace UnityEngine
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
         double until = -1;
-        public float waitTime { get; set; }
+        readonly float waitTime;
         public WaitForSecondsRealtime(float time) { waitTime = time; }
         public override bool keepWaiting
         {
@@ -58,20 +57,16 @@ namespace UnityEngine
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 
     // No network here: a page answers only if the host put it in Engine.WebPages and reachability is on.
     public class WWW : CustomYieldInstruction
     {
-        public string url { get; }
         public string text { get; }
         public string error { get; }
-        public bool isDone { get { return true; } }
         public WWW(string url)
         {
-            this.url = url;
             string page;
             if (Engine.InternetReachability != NetworkReachability.NotReachable && Engine.WebPages.TryGetValue(url, out page)) text = page;
             else { text = ""; error = "Cannot resolve destination host"; }

@@ -1,5 +1,4 @@
-// The engine stand-in's own host API and frame loop (not part of the engine's API): stepping frames, feeding input, registering scenes/assets, reset;
-// plus the internals behind lifecycle messages, coroutines, deferred Destroy, Instantiate and scene loading.
+// The game engine (UnityEngine) stand-in's own host API and frame loop (not engine API): frames, input feeding, scene/asset registration, reset; and the internals behind messages, coroutines, Destroy, Instantiate and scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,6 +82,7 @@ namespace UnityEngine
             RunPass(m => m.lateUpdate);
             Resume(Wait.EndOfFrame);
             for (int guard = 0; guard < 100 && (RunDestroys() | RunLoads()); guard++) { }
+            Resume(Wait.Async);  // a wait on a scene load ends in the frame the scene came in, before its objects' Start
             comps.RemoveAll(c => c.destroyed);
             objects.RemoveAll(g => g.destroyed);
             routines.RemoveAll(r => r.done);
@@ -106,7 +106,7 @@ namespace UnityEngine
             foreach (var g in objects) g.destroyed = true;
             foreach (var c in comps) c.destroyed = true;
             foreach (var r in routines) r.done = true;
-            objects.Clear(); comps.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear(); loads.Clear();
+            objects.Clear(); comps.Clear(); startQueue.Clear(); routines.Clear(); destroyQueue.Clear(); loads.Clear(); additive.Clear();
             scenes.Clear();
             activeScene = new SceneData("Untitled") { loaded = true };
             scenes.Add(activeScene);
@@ -154,7 +154,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, Msgs> msgCache = new Dictionary<Type, Msgs>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal static MethodInfo FindMethod(Type type, string name, int argc = -1)
+        internal static MethodInfo FindMethod(Type type, string name, int argc)
         {
             var key = (type, name, argc);
             MethodInfo found;
@@ -163,7 +163,7 @@ namespace UnityEngine
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     int n = m.GetParameters().Length;
-                    if (m.Name == name && !m.IsGenericMethodDefinition && (argc < 0 ? n <= 1 : n == argc)) { found = m; break; }
+                    if (m.Name == name && !m.IsGenericMethodDefinition && n == argc) { found = m; break; }
                 }
             methodCache[key] = found;
             return found;
@@ -394,7 +394,7 @@ namespace UnityEngine
                     case Wait.EndOfFrame: go = phase == Wait.EndOfFrame; break;
                     case Wait.Frame: go = phase == Wait.Frame && next; break;
                     case Wait.Seconds: go = phase == Wait.Frame && next && time >= co.until; break;
-                    case Wait.Async: go = phase == Wait.Frame && ((AsyncOperation)co.waitObj).done; break;
+                    case Wait.Async: go = (phase == Wait.Frame || phase == Wait.Async) && ((AsyncOperation)co.waitObj).done; break;
                     default: go = false; break;
                 }
                 if (go) Advance(co);

@@ -1,7 +1,6 @@
 // Stand-in for the game engine's (UnityEngine) GameObject: components, activation, tags/layers, Find and SendMessage; no rendering.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -17,7 +16,6 @@ namespace UnityEngine
         string _tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -29,12 +27,10 @@ namespace UnityEngine
         internal GameObject(string name, bool bare) { this.name = name; }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
         public bool activeInHierarchy { get { return activeFlag && (tr == null || tr.par == null || tr.par.go.activeInHierarchy); } }
         public string tag { get { return _tag; } set { _tag = value; } }
         public bool CompareTag(string tag) { return _tag == tag; }
-        public Scene scene { get { return new Scene(tr.root.go.sceneData); } }
 
         public void SetActive(bool value)
         {
@@ -73,9 +69,11 @@ namespace UnityEngine
             order.Add(t);
             int at = order.Count - 1;
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && !r.IsAbstract && !r.IsInterface && r != typeof(Transform) && GetComponent(r) == null && !order.Exists(o => r.IsAssignableFrom(o)))
-                        Require(r, order);
+            {
+                var r = rc.m_Type0;
+                if (r != null && !r.IsAbstract && !r.IsInterface && r != typeof(Transform) && GetComponent(r) == null && !order.Exists(o => r.IsAssignableFrom(o)))
+                    Require(r, order);
+            }
             order.RemoveAt(at);
             order.Add(t);
         }
@@ -111,13 +109,14 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) list.Add(t);
             return list.ToArray();
         }
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        // As in the engine, the *InChildren/*InParent lookups only see active objects.
+        public T GetComponentInChildren<T>()
         {
-            if (!includeInactive && !activeInHierarchy) return default(T);
+            if (!activeInHierarchy) return default(T);
             foreach (var c in comps) if (c is T t) return t;
             foreach (var k in tr.kids)
             {
-                var r = k.go.GetComponentInChildren<T>(includeInactive);
+                var r = k.go.GetComponentInChildren<T>();
                 if (r != null) return r;
             }
             return default(T);
@@ -134,11 +133,11 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) list.Add(t);
             foreach (var k in tr.kids) k.go.CollectInChildren(list, includeInactive);
         }
-        public T GetComponentInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
             for (var t = tr; t != null; t = t.par)
             {
-                if (!includeInactive && !t.go.activeInHierarchy) continue;
+                if (!t.go.activeInHierarchy) continue;
                 foreach (var c in t.go.comps) if (c is T r) return r;
             }
             return default(T);
@@ -161,7 +160,6 @@ namespace UnityEngine
             return !absolute || t == null;
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             bool received = false;

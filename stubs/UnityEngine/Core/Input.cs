@@ -25,7 +25,6 @@ namespace UnityEngine
         public static bool simulateMouseWithTouches { get; set; } = true;
         public static bool GetKey(KeyCode key) { return Engine.keysNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return Engine.keysNow.Contains(key) && !Engine.keysPrev.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !Engine.keysNow.Contains(key) && Engine.keysPrev.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && Engine.mouseNow; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && Engine.mouseNow && !Engine.mousePrev; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !Engine.mouseNow && Engine.mousePrev; }

@@ -33,29 +33,18 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject g = target as GameObject ?? (target as Component)?.gameObject;
             if (!Dead(g)) g.transform.root.gameObject.sceneData = Engine.ddolScene;
         }
 
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, false, default, default); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, false, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, true, true, position, rotation); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace = false) { return Engine.Clone(original, parent, instantiateInWorldSpace, false, default, default); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false, false, default, default); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object { return (T)Engine.Clone(original, parent, true, true, position, rotation); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays = false) where T : Object { return (T)Engine.Clone(original, parent, worldPositionStays, false, default, default); }
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            if (typeof(T) == typeof(GameObject))
-            {
-                foreach (var g in Engine.objects) if (!g.destroyed && g.activeInHierarchy) return g as T;
-                return null;
-            }
             foreach (var c in Engine.comps) if (c is T t && !c.destroyed && c.go.activeInHierarchy) return t;
             return null;
         }
@@ -63,14 +52,7 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new System.Collections.Generic.List<T>();
-            if (typeof(T) == typeof(GameObject))
-            {
-                foreach (var g in Engine.objects) if (!g.destroyed && g.activeInHierarchy) list.Add(g as T);
-            }
-            else
-            {
-                foreach (var c in Engine.comps) if (c is T t && !c.destroyed && c.go.activeInHierarchy) list.Add(t);
-            }
+            foreach (var c in Engine.comps) if (c is T t && !c.destroyed && c.go.activeInHierarchy) list.Add(t);
             return list.ToArray();
         }
     }

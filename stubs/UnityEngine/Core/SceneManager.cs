@@ -20,13 +20,11 @@ namespace UnityEngine.SceneManagement
         internal readonly SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Engine.QueueLoad(sceneName, mode); }
+        public static void LoadScene(string sceneName) { Engine.QueueLoad(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return Engine.QueueLoad(sceneName, mode); }
         public static Scene GetActiveScene() { return new Scene(Engine.activeScene); }
         public static Scene GetSceneByName(string name)
@@ -36,7 +34,7 @@ namespace UnityEngine.SceneManagement
         }
         public static bool SetActiveScene(Scene scene)
         {
-            if (!scene.isLoaded || !Engine.scenes.Contains(scene.data)) return false;
+            if (scene.data == null || !scene.data.loaded || !Engine.scenes.Contains(scene.data)) return false;
             Engine.activeScene = scene.data;
             return true;
         }

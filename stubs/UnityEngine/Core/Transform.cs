@@ -35,12 +35,12 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return par == null ? ls : Mul(par.lossyScale, ls); } }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             var q = lp + lr * Mul(ls, p);
             return par == null ? q : par.TransformPoint(q);
         }
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             var q = par == null ? p : par.InverseTransformPoint(p);
             return Div(Inv(lr) * (q - lp), ls);
@@ -50,7 +50,7 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
 
         public Transform parent { get { return par; } set { SetParent(value, true); } }
-        public Transform root { get { return par == null ? this : par.root; } }
+        internal Transform root { get { return par == null ? this : par.root; } }
         public int childCount { get { return kids.Count; } }
         public Transform GetChild(int index) { return kids[index]; }
         public IEnumerator GetEnumerator() { return kids.ToArray().GetEnumerator(); }

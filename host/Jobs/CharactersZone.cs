@@ -1,0 +1,187 @@
+// Jobs 7-9's zone "Zone_Gems": four rooms (16 x 9) in a row, entered at "Default" in room (0,0). Room (0,0): the intro dialog
+// that unlocks and spawns the gems (Fungus UnlockCharacter), a lever, a block and a pressure plate, a rock, a hook, a gear pad,
+// a lit fire torch and an unlit one; room (1,0): two enemies that drop hearts; room (3,0): a heal aura (it heals while its
+// room is active, so it is kept away from the enemies). Blank art, blank sounds.
+using Fungus;
+using Spine.Unity;
+using UnityEngine;
+
+public static class CharactersZone
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("Zone_Gems", Zone_Gems);
+        Build.Register("Dialogs/GemsIntro", GemsIntro());
+        Build.Register("Dialogs/GemSwitchTutorial", Say("GemSwitchTutorial", "Steven: (draw a gem's shape to call that gem)"));
+    }
+
+    static Flowchart Say(string name, string text)
+    {
+        var f = Assets.Dialog(name);
+        f.AddCommand<Conversation>("Start").ConversationText = text;
+        return f;
+    }
+
+    // The gems' intro: each is unlocked in the save and spawned beside the entrance; Garnet last, so she is the active gem.
+    static Flowchart GemsIntro()
+    {
+        var f = Assets.Dialog("GemsIntro");
+        f.AddCommand<Conversation>("Start").ConversationText = "Steven: (the gems come)";
+        var gems = new[] { CharacterManager.Characters.Pearl, CharacterManager.Characters.Amethyst, CharacterManager.Characters.Garnet };
+        for (int i = 0; i < gems.Length; i++) {
+            var u = f.AddCommand<UnlockCharacter>("Start");
+            Build.Set(u, "character", gems[i]);
+            Build.Set(u, "movePosition", new Vector2(4.5f, 3.5f + i));
+        }
+        f.AddCommand<Conversation>("Start").ConversationText = "Garnet: (we are with you)";
+        return f;
+    }
+
+    // The barn's way to this zone: a zone trigger Steven walks into.
+    public static void Exit(Vector2 pos)
+    {
+        var go = Build.Root("Exit_Zone_Gems");
+        go.transform.position = pos;
+        var col = go.AddComponent<BoxCollider2D>();
+        col.size = new Vector2(1f, 2f);
+        col.isTrigger = true;
+        go.AddComponent<ActivateableColliderTrigger>();
+        var t = go.AddComponent<ZoneTrigger>();
+        t.spSecondary = new tk2dSprite[0];
+        t.zoneName = "Zone_Gems";
+        t.zoneEntrance = "Default";
+    }
+
+    static GameObject Obj(string name, Transform parent, Vector2 pos, string layer)
+    {
+        var go = Build.Child(name, parent);
+        go.transform.position = pos;
+        go.layer = LayerMask.NameToLayer(layer);
+        return go;
+    }
+
+    // The entity T on go, with a sprite, a zone object and a box collider.
+    static T Ent<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
+    {
+        go.AddComponent<tk2dSprite>();
+        go.AddComponent<ZoneObject>();
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = size;
+        box.isTrigger = trigger;
+        var e = go.AddComponent<T>();
+        e.spSecondary = new tk2dSprite[0];
+        e.deathSnds = Build.Clips(go.name + "Death", 1);
+        return e;
+    }
+
+    static T Saved<T>(T a, string saveEvent) where T : Activateable { a.saveStateEvent = saveEvent; return a; }
+
+    static Torch FireTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent)
+    {
+        var go = Obj(name, parent, pos, "Torch");
+        var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
+        el.activateElement = DamageType.Fire;
+        el.spearMask = Characters.Mask("Default");
+        var hc = Build.Child("HitCollider", go.transform);
+        var col = hc.AddComponent<CircleCollider2D>();
+        col.radius = 0.5f;
+        col.isTrigger = true;
+        el.hitCollider = hc.AddComponent<HitCollider>();
+        var t = Ent<Torch>(go, new Vector2(0.6f, 0.6f));
+        t.lit = lit;
+        t.fireSprite = Build.Child("Fire", go.transform).AddComponent<SkeletonAnimation>();
+        t.glowEffect = Build.Child("Glow", go.transform).AddComponent<ParticleSystem>();
+        t.litSnd = Build.Clip("TorchLit");
+        return t;
+    }
+
+    // An enemy that walks to Steven and hits him, poofs into a gem at zero health and can be bubbled.
+    public static Enemy Enemy(string name, Transform parent, Vector2 pos)
+    {
+        var go = Obj(name, parent, pos, "Enemy");
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        go.AddComponent<ZoneObject>();
+        Build.Child("Skeleton", go.transform).AddComponent<SkeletonAnimation>();
+        var e = go.AddComponent<Enemy>();
+        e.maxHealth = 3;
+        e.range = 0.9f;
+        e.hitWindup = 0.3f;
+        e.hitDelay = 0.2f;
+        e.attackDelay = 1.5f;
+        e.damage = 1;
+        e.hitMask = Characters.Mask("Character");
+        e.walkDelay = 0.3f;
+        e.spSecondary = new tk2dSprite[0];
+        e.movementPrefab = Characters.Movement(8f);
+        e.deathSnds = Build.Clips("EnemyDeath", 1);
+        e.hitSnds = Build.Clips("EnemyHit", 1);
+        e.bubblePrefab = Build.Prefab("Bubble").AddComponent<tk2dSprite>();
+        e.poofPrefab = Build.Prefab("Poof").AddComponent<SkeletonAnimation>();
+        return e;
+    }
+
+    // A heart dropped by enemies (the zone's drop): Steven picks it up for 4 health.
+    public static Pickup Heart()
+    {
+        var go = Build.Prefab("Heart");
+        go.AddComponent<tk2dSprite>();
+        go.AddComponent<ZoneObject>();
+        var col = go.AddComponent<CircleCollider2D>();
+        col.radius = 0.3f;
+        col.isTrigger = true;
+        var p = go.AddComponent<Pickup>();
+        p.spSecondary = new tk2dSprite[0];
+        p.heal = 4;
+        p.expireTime = 10f;
+        return p;
+    }
+
+    public static void Zone_Gems()
+    {
+        var settings = Scenes.ZoneGrid(4, 1, 16f, 9f);
+        settings.zoneDrops = new[] { Heart().gameObject };
+        Scenes.Entrance("Default", new Vector2(3f, 4.5f));
+        var r0 = settings.zone[0, 0].nodeFolder;
+        var r1 = settings.zone[1, 0].nodeFolder;
+        var r3 = settings.zone[3, 0].nodeFolder;
+
+        var intro = Obj("GemsIntro_Dialog", r0, new Vector2(8f, 4.5f), "Default");
+        intro.AddComponent<ActivateableNodeEnter>().onlyTriggerOnce = true;
+        var dialog = intro.AddComponent<DialogTrigger>();
+        dialog.dialogName = "GemsIntro";
+        dialog.dialogOnlyShowOnce = true;
+
+        // What Steven's tap uses, Garnet smashes, Amethyst whips and winds.
+        Ent<EntityInteractable>(Obj("Lever", r0, new Vector2(3f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
+            .gameObject.AddComponent<ActivateableInteract>().saveStateEvent = "State_Gems_Lever";
+        Ent<EntityInteractable>(Obj("Rock", r0, new Vector2(6f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
+            .gameObject.AddComponent<Smashable>().saveStateEvent = "State_Gems_Rock";
+        var hook = Ent<EntityInteractable>(Obj("Hook", r0, new Vector2(9f, 7.5f), "Pullable"), new Vector2(0.6f, 0.6f));
+        var pull = hook.gameObject.AddComponent<Pullable>();
+        pull.saveStateEvent = "State_Gems_Hook";
+        pull.pullPoint = Build.Child("PullPoint", hook.transform).transform;
+        var gear = Obj("GearPad", r0, new Vector2(12f, 7.5f), "Wind");
+        Saved(gear.AddComponent<ActivateableWind>(), "State_Gems_Gear").windTime = 0.5f;
+        Ent<GearPad>(gear, new Vector2(1f, 1f), true);
+
+        // Garnet lifts the block and throws it onto the plate (Amethyst can whip it there too).
+        var block = Ent<EntityInteractable>(Obj("Block", r0, new Vector2(6f, 2f), "Throwable"), new Vector2(0.8f, 0.8f));
+        block.gameObject.AddComponent<Rigidbody2D>();
+        block.gameObject.AddComponent<Throwable>();
+        var plate = Obj("PressurePlate", r0, new Vector2(10f, 2f), "Pressure");
+        Saved(plate.AddComponent<ActivateablePressure>(), "State_Gems_Plate");
+        Ent<PressurePlate>(plate, new Vector2(1.2f, 1.2f), true);
+
+        // Pearl's spear passes the lit torch (fire) and lights the unlit one.
+        FireTorch("Torch_Lit", r0, new Vector2(10f, 5f), true, null);
+        FireTorch("Torch_Unlit", r0, new Vector2(13f, 5f), false, "State_Gems_Torch");
+
+        Enemy("Enemy_A", r1, new Vector2(26f, 3f));
+        Enemy("Enemy_B", r1, new Vector2(26f, 6f));
+
+        var aura = Ent<EntityInteractable>(Obj("HealAura", r3, new Vector2(56f, 7f), "Default"), new Vector2(2f, 2f), true);
+        aura.gameObject.AddComponent<HealAura>();
+        Build.Finish();
+    }
+}

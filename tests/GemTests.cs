@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+using C = CharacterManager.Characters;
+
+public class GemTests : GemsZoneTest
+{
+    [Fact]
+    public void GarnetLiftsBlockThrowsItOntoPlateAndSmashesEmptyHanded()
+    {
+        EnterZone("Zone_Gems");
+        Assert.True(RunUntil(() => Saved("Dialog_GemSwitchTutorial") && GM.state == GM.GameState.Game, 8f));
+        Assert.True(GM.SG.CharacterUnlocked(C.Garnet));   // issue 14.3: the dialog's unlock is saved
+        Stroke(5f, 1f, 6f, 2f, 7f, 1f);
+        Assert.True(RunUntil(() => Get(C.Garnet).GetComponent<GarnetPickup>().Grabbing, 3f));
+        Stroke(9f, 3.5f, 10f, 2f, 11f, 3.5f);
+        Assert.True(RunUntil(() => Saved("State_Gems_Plate"), 3f));
+        Stroke(5f, 9f, 6f, 7.5f, 7f, 9f);
+        Assert.True(RunUntil(() => Saved("State_Gems_Rock"), 3f));
+    }
+
+    // Issue 14.3: only gems unlocked in the save spawn outside their own zones.
+    [Fact]
+    public void OnlyGemsUnlockedInSaveSpawn()
+    {
+        Enter(C.Pearl);
+        Assert.Null(Get(C.Garnet));
+        Assert.Null(Get(C.Amethyst));
+        Assert.Same(Get(C.Pearl), GM.C.activeGem);
+    }
+
+    // Issue 14.6: a wind-up line drawn downwards winds a gear down; upwards winds it up.
+    [Fact]
+    public void WindUpLineWindsGearBothWays()
+    {
+        GM.SG.SetEvent("State_Gems_Gear", true);
+        Enter(C.Amethyst);
+        var gear = Object.FindObjectOfType<ActivateableWind>();
+        Commands.Wait(0.1f);
+        Assert.True(gear.activated);
+        Stroke(12f, 7.6f, 12f, 6.1f, 12f, 7.5f, 12f, 6.1f);
+        Assert.True(RunUntil(() => !gear.activated, 3f));
+        Stroke(12f, 7.4f, 12f, 8.9f, 12f, 7.5f, 12f, 8.9f);
+        Assert.True(RunUntil(() => gear.activated, 3f));
+    }
+
+    [Fact]
+    public void TwoFingerPullBackFiresSpearThatLitTorchImbues()
+    {
+        Enter(C.Pearl);
+        Commands.Stroke2(new[] { new Vector2(8f, 5f), new Vector2(6f, 5f) }, new[] { new Vector2(8f, 4f), new Vector2(6f, 4f) });
+        Assert.True(RunUntil(() => Saved("State_Gems_Torch"), 3f));
+    }
+
+    [Fact]
+    public void GemTauntsWhenTwoEnemiesFight()
+    {
+        Enter(C.Garnet);
+        AddEnemy("A", 10f, 3f).Spawn();
+        AddEnemy("B", 10f, 6f).Spawn();
+        Assert.True(RunUntil(() => Commands.State().Contains("Garnet") && Commands.State().Contains("state Attack"), 3f));
+    }
+}

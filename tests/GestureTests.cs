@@ -1,0 +1,40 @@
+using UnityEngine;
+using Xunit;
+using C = CharacterManager.Characters;
+
+public class GestureTests : GemsZoneTest
+{
+    [Fact]
+    public void StrokesGoToTheCharacterWhoseSkillOwnsTheShape()
+    {
+        Enter(C.Garnet, C.Amethyst);
+        Stroke(8f, 2f);
+        Assert.True(RunUntil(() => Vector3.Distance(Get(C.Steven).pos, new Vector3(8f, 2f)) < 0.6f, 5f));
+        Assert.Same(Get(C.Garnet), GM.C.activeGem);
+        Stroke(9f, 5.5f, 9f, 7.5f, 9f, 5.6f);
+        Assert.True(RunUntil(() => Saved("State_Gems_Hook"), 4f));
+        Assert.Same(Get(C.Amethyst), GM.C.activeGem);
+    }
+
+    // Issue 14.2: an unrecognised stroke (Unknown, GarnetSmash's shape) is locked out, not handed to Garnet.
+    [Fact]
+    public void UnknownStrokeIsLockedOut()
+    {
+        Enter(C.Garnet);
+        Stroke(3f, 7.5f, 6f, 7.5f, 6f, 4.5f);
+        Commands.Wait(2f);
+        Assert.False(Saved("State_Gems_Rock"));
+    }
+
+    [Fact]
+    public void StrokeUnderOneUnitIsATapLongerIsAShieldLine()
+    {
+        Enter();
+        var steven = Get(C.Steven);
+        Stroke(8f, 2f, 8.8f, 2f);
+        Assert.True(RunUntil(() => Vector3.Distance(steven.pos, new Vector3(8.4f, 2f)) < 0.6f, 5f));
+        Stroke(8f, 4f, 8f, 5.2f);
+        Commands.Wait(1f);
+        Assert.True(Vector3.Distance(steven.pos, new Vector3(8.4f, 2f)) < 0.6f);
+    }
+}
