@@ -57,6 +57,8 @@ public class CharacterTests : GemsZoneTest
         Enter();
         Stroke(3f, 7.5f);
         Assert.False(Saved("State_Gems_Lever"));
+        Assert.True(RunUntil(() => System.Array.Exists(Get(C.Steven).GetComponents<AudioSource>(),
+            a => a.isPlaying && a.clip.name.StartsWith("StevenWalk")), 1f));   // footsteps
         Assert.True(RunUntil(() => Saved("State_Gems_Lever"), 3f));
         Assert.InRange(Vector3.Distance(Get(C.Steven).pos, new Vector3(3f, 7.1f)), 0f, 0.8f);
     }

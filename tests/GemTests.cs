@@ -57,6 +57,6 @@ public class GemTests : GemsZoneTest
         Enter(C.Garnet);
         AddEnemy("A", 10f, 3f).Spawn();
         AddEnemy("B", 10f, 6f).Spawn();
-        Assert.True(RunUntil(() => Commands.State().Contains("Garnet") && Commands.State().Contains("state Attack"), 3f));
+        Assert.True(RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Commands.State(), "Garnet .* state Attack"), 3f));
     }
 }
