@@ -18,7 +18,9 @@ public static class DebugTools
         var ui = panel.gameObject.AddComponent<DebugUI>();
         ui.buttonPanel = Build.Ui("DebugButtons", panel);
         ui.palData = pause.Find("PalsPanel/PalsUI").GetComponent<PalsUI>().palData;
-        foreach (var zone in new[] { "Zone_Barn", "Zone_Debug" })
+        // One jump button for each zone the host builds, so that a script reaches every job's content.
+        foreach (var zone in new[] { "Zone_Barn", "Zone_Debug", "Zone_Gems", "Zone_Rooms", "Zone_Enemies", "Zone_Puzzles", "Zone_Chests",
+                                     "Zone_Dialogs", "Zone_Abandoned_Ward", "Zone_Boss_Fable", "Zone_Boss_Jasper", "Zone_Boss_Moth", "Zone_Boss_Ruby" })
             Build.Button("DebugZone_" + zone, ui.buttonPanel, () => ui.Zone(zone));
         Build.Button("DebugUnlockCharacters", ui.buttonPanel, ui.UnlockAllCharacters);
         Build.Button("DebugUnlockCheckpoints", ui.buttonPanel, ui.UnlockAllCheckpoints);
