@@ -9,6 +9,8 @@ public static class Program
     {
         TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
         Scenes.RegisterAll();
+        // HOST_SEED: a fixed seed for Random, so that a script meets the same random choices on every run.
+        if (Environment.GetEnvironmentVariable("HOST_SEED") is string seed) UnityEngine.Random.InitState(int.Parse(seed));
         Commands.Start(Environment.GetEnvironmentVariable("HOST_SCENE") ?? "CN_Intro");  // HOST_SCENE: a scene started directly (e.g. DialogTest)
         string line;
         // Stops at "quit", at the end of the input, or when the game quits itself (Application.Quit).

@@ -13,6 +13,10 @@ public static class Scenes
     public static void RegisterAll()
     {
         Assets.RegisterAll();
+        // The project's layer collision matrix: what a character throws (CharacterHit) meets enemies, not characters,
+        // and what an enemy throws (EnemyHit) meets characters, not enemies.
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("CharacterHit"), LayerMask.NameToLayer("Character"));
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("EnemyHit"), LayerMask.NameToLayer("Enemy"));
         Engine.RegisterScene("CN_Intro", CN_Intro);
         Engine.RegisterScene("SN_Intro", SN_Intro);
         Engine.RegisterScene("Title", Title);
@@ -163,7 +167,7 @@ public static class Scenes
         var cmGo = Build.Child("CharacterManager", holder.transform);
         var cm = cmGo.AddComponent<CharacterManager>();
         cm.characterPrefabs = Characters.All();
-        cmGo.AddComponent<BookManager>().interactableMask = Characters.Mask("Interactable", "Enemy");
+        cmGo.AddComponent<BookManager>().interactableMask = Characters.Mask("Interactable", "Enemy", "Torch");
 
         var dialogs = Build.Root("DialogManager");
         dialogs.AddComponent<DialogManager>();

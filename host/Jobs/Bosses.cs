@@ -85,14 +85,16 @@ public static class Bosses
         return b;
     }
 
-    // A torch that lights passing spears with fire (an elemental activateable, lit); on go, a scene object or a prefab.
+    // A torch that lights passing spears with fire (an elemental activateable, lit); on go, a scene object or a prefab. On
+    // layer "Torch": the book finds it (a Sequence target), while spears and throws pass over it.
     static Torch Torch(GameObject go, bool lit)
     {
-        go.layer = LayerMask.NameToLayer("Interactable");
+        go.layer = LayerMask.NameToLayer("Torch");
+        go.AddComponent<CircleCollider2D>().radius = 0.4f;
         go.AddComponent<ZoneObject>();
         var el = go.AddComponent<ActivateableElemental>();
         el.activateElement = DamageType.Fire;
-        el.spearMask = Mask("CharacterHit", "Character");
+        el.spearMask = Mask("Default");
         var hit = Build.Child("HitCollider", go.transform);
         var c = hit.AddComponent<CircleCollider2D>();
         c.radius = 0.5f;
@@ -112,8 +114,9 @@ public static class Bosses
     public static void Fable()
     {
         var room = Arena("Fable");
-        Waypoints(room, new Vector2(6f, 9f), new Vector2(10f, 14f), new Vector2(22f, 14f), new Vector2(26f, 9f),
-            new Vector2(22f, 4f), new Vector2(10f, 4f));
+        // A ring around the centre (16, 9), near enough to its torch there for a spear lit on the way.
+        Waypoints(room, new Vector2(11.5f, 9f), new Vector2(13.5f, 13f), new Vector2(18.5f, 13f), new Vector2(20.5f, 9f),
+            new Vector2(18.5f, 5f), new Vector2(13.5f, 5f));
         DropPattern(room, Vector2.zero, new Vector2(8f, 6f), new Vector2(12f, 11f), new Vector2(16f, 6f),
             new Vector2(20f, 11f), new Vector2(24f, 6f));
 
@@ -160,7 +163,7 @@ public static class Bosses
     public static void Jasper()
     {
         var room = Arena("Jasper");
-        Waypoints(room, new Vector2(16f, 12f), new Vector2(5f, 15f), new Vector2(27f, 15f), new Vector2(27f, 5f), new Vector2(5f, 5f));
+        Waypoints(room, new Vector2(16f, 12f), new Vector2(5f, 15f), new Vector2(27f, 15f), new Vector2(27f, 6f), new Vector2(5f, 6f));
 
         var j = Enemies.Setup<Boss_Jasper>(Build.Child("Boss_Jasper", room), 3, false, 0.8f);
         j.transform.position = new Vector2(16f, 12f);
@@ -177,7 +180,7 @@ public static class Bosses
         j.pickupParent = Build.Child("PickupParent", j.transform).transform;
         j.throwHitRadius = 1f;
         j.throwHitDelay = 1f;
-        j.obstacleMask = Mask("Obstacle");
+        j.obstacleMask = Mask("Obstacle", "Throwable");
         var hit = Build.Child("HitCollider", j.transform);
         var hc = hit.AddComponent<CircleCollider2D>();
         hc.radius = 1f;
@@ -187,10 +190,11 @@ public static class Bosses
         j.spinWindup = 0.5f;
         j.spinPatterns = new[] { new Boss_Jasper.SpinPattern(new[] { 2, 3, 4, 5, 1 }), new Boss_Jasper.SpinPattern(new[] { 4, 2, 3, 5, 1 }) };
 
-        // The block Jasper throws: it lands as an obstacle (and can be picked up and thrown back).
+        // The block Jasper throws: it lands as an obstacle in its spin's way, and Garnet can lift and throw it.
         var block = Build.Prefab("Block");
-        block.layer = LayerMask.NameToLayer("Obstacle");
+        block.layer = LayerMask.NameToLayer("Throwable");
         block.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+        block.AddComponent<Rigidbody2D>();
         Build.Sprite2D<tk2dSprite>("Sprite", block.transform);
         var be = block.AddComponent<Entity>();
         be.maxHealth = 1;
@@ -210,21 +214,21 @@ public static class Bosses
         mgr.beamInterval = 3f;
         mgr.entranceFloorSprite = Build.Sprite2D<tk2dSprite>("EntranceFloor", mgrGo.transform);
         mgr.windParticles = mgrGo.AddComponent<ParticleSystem>();
-        var at = new[] { new Vector2(6f, 14f), new Vector2(26f, 14f), new Vector2(26f, 5f), new Vector2(6f, 5f), new Vector2(16f, 9f) };
+        // Pillar 0 stands by the moth; pillars 1-4 at the corners of a box (top left, top right, bottom left, bottom right),
+        // each with its torch (torches[k] belongs to pillar k + 1, as the patterns count) below it. Blank pillars: no collider.
+        var at = new[] { new Vector2(16f, 17f), new Vector2(11f, 13f), new Vector2(21f, 13f), new Vector2(11f, 6f), new Vector2(21f, 6f) };
         mgr.pillars = new Boss_Moth_Pillar[at.Length];
         mgr.torches = new ActivateableElemental[4];
         for (int i = 0; i < at.Length; i++) {
             var pillar = Build.Child("Pillar" + i, room);
             pillar.transform.position = at[i];
-            pillar.layer = LayerMask.NameToLayer("Obstacle");
-            pillar.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             Enemies.Skeleton(pillar.transform);
             mgr.pillars[i] = pillar.AddComponent<Boss_Moth_Pillar>();
-            if (i < 4) {
-                var torch = Torch(Build.Child("Torch" + i, room), false);
+            if (i > 0) {
+                var torch = Torch(Build.Child("Torch" + (i - 1), room), false);
                 torch.transform.position = at[i] + Vector2.down;
                 torch.gameObject.AddComponent<BookSequenceTarget>();
-                mgr.torches[i] = torch.GetComponent<ActivateableElemental>();
+                mgr.torches[i - 1] = torch.GetComponent<ActivateableElemental>();
             }
         }
         // A beam between each pair of pillars, its trigger box along the line between them.
@@ -242,8 +246,9 @@ public static class Bosses
                 bm.pillarB = b;
                 bm.windupTime = 0.8f;
             }
+        // A Z and an N through the torches: the beams trace the order that the book's Sequence glyph must follow.
         mgr.pillarPatterns = new[] { new Boss_Moth_PillarsManager.PillarPattern(new[] { 1, 2, 3, 4 }),
-            new Boss_Moth_PillarsManager.PillarPattern(new[] { 4, 2, 1, 3 }) };
+            new Boss_Moth_PillarsManager.PillarPattern(new[] { 1, 3, 2, 4 }) };
 
         var m = Enemies.Setup<Boss_Moth>(Build.Child("Boss_Moth", room), 3, false, 0.8f);
         m.transform.position = new Vector2(16f, 15f);

@@ -199,6 +199,18 @@ namespace UnityEngine
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>(new RefPair());
         static List<(Collider2D, Collider2D)> touchingOrder = new List<(Collider2D, Collider2D)>();
 
+        // The layer collision matrix of the project's settings (set by the host): pairs of layers whose colliders never meet.
+        static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+            if (ignore) ignoredLayers.Add(key); else ignoredLayers.Remove(key);
+        }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+        {
+            return ignoredLayers.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+        }
+
         // Called by the engine stand-in once a frame after FixedUpdate: moves the bodies, then sends trigger messages
         // for pairs where one side is a trigger and one side has a Rigidbody2D (Exit also when a side went away).
         public static bool Simulate(float deltaTime)
@@ -222,6 +234,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     if (!cols[i].isTrigger && !cols[j].isTrigger) continue;
+                    if (GetIgnoreLayerCollision(cols[i].gameObject.layer, cols[j].gameObject.layer)) continue;
                     Rigidbody2D ri = bodies[i], rj = bodies[j];
                     if (ri is null && rj is null || ReferenceEquals(ri, rj)) continue;
                     if (!Overlaps(shapes[i], shapes[j])) continue;
