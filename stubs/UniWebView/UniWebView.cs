@@ -59,11 +59,6 @@ public class UniWebView : MonoBehaviour {
 
 	public void EvaluateJavaScript(string jsString, Action<string> completionHandler = null) { EvaluatedJavaScript.Add(jsString); }
 
-	// Stand-in's own: the user closes the view (toolbar Done / back); it goes away unless a handler says no.
-	public void UserClose() {
-		if (OnShouldClose == null || OnShouldClose(this)) Destroy(this);
-	}
-
 	void Update() {
 		while (finished.TryDequeue(out var f)) {
 			if (f.load == loadId && OnPageFinished != null) OnPageFinished(this, f.status, f.message);

@@ -56,7 +56,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
-        public bool isDone { get { return done; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 
