@@ -68,7 +68,7 @@ public static class Bosses
     {
         var go = Build.Prefab(name);
         go.layer = LayerMask.NameToLayer("Throwable");
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f); // Garnet's throw casts the box of what she holds
         Enemies.Skeleton(go.transform);
         go.AddComponent<Throwable>();
         var b = go.AddComponent<Bomb>();
