@@ -272,9 +272,9 @@ public class CharacterManager : MonoBehaviour
 	}
 
 	public void NodeTransitionInstant(int newNodeX, int newNodeY, Vector3 newNodeSpawnPos){
+		var oldNode = GM.Z.CurrentNode;
 		if(GM.Z.NodeMovement(newNodeX, newNodeY)){
 			var stevenPos = Get(Characters.Steven).pos;
-			var oldNode = GM.Z.CurrentNode;
 			// Direction points from the new node toward the old one, the reverse of the sign
 			// Update uses.
 			var nextNodeDir = new Vector3(oldNode.pos.x - newNodeX, oldNode.pos.y - newNodeY);

@@ -58,15 +58,17 @@ public class ZoneTests : GameTest
     public void WarpsMoveBetweenRoomsWithoutBouncingBack()
     {
         EnterZone("Zone_Rooms");
+        // Each warp lands Steven on the other pad, and he steps 2 units off it, towards the room he came from.
         WalkInto("1,1", 13f, 2f);
-        Assert.True(Near(Steven, 28f, 11f));
         Commands.Wait(1f);
         Assert.Equal("1,1", Room());
+        Assert.True(Near(Steven, 28f - 1.41f, 11f - 1.41f));
 
         Commands.Stroke(new[] { new Vector2(25f, 11f) });
         Commands.Wait(1.5f);
         WalkInto("0,0", 28f, 11f);
-        Assert.True(Near(Steven, 13f, 2f));
+        Commands.Wait(1f);
+        Assert.True(Near(Steven, 13f + 1.41f, 2f + 1.41f));
     }
 
     // A room over two cells is one room: crossing its inner border changes nothing, and leaving it upwards from its right
