@@ -37,15 +37,18 @@ public class LegalTests : GameTest
         Assert.Equal(Bundled("privacy"), ModalView().Html);
     }
 
-    // Pages fetched online replace the cache (only those that loaded) and are shown from the cache on the next launch.
+    // A page shown online has both pages fetched for the cache (only those that loaded replace it); the cache is shown
+    // offline from the next launch on.
     [Fact]
     public void OnlinePagesAreCachedForTheNextLaunch()
     {
         Title();
         Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Engine.WebPages[Url + "tou_a"] = "Terms, new";
-        Object.FindObjectOfType<LegalContentController>().CacheBoth();
-        Commands.Frame();
+        Click("TermsButton");
+        Commands.Wait(0.1f);
+        Assert.Equal("Terms, new", ModalView().Html);
+        Click("WebViewCloseButton");
         Engine.InternetReachability = NetworkReachability.NotReachable;
         Click("TermsButton");
         Assert.Equal(Bundled("terms"), ModalView().Html);

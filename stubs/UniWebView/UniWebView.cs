@@ -26,11 +26,18 @@ public class UniWebView : MonoBehaviour {
 	readonly ConcurrentQueue<(int load, int status, string message)> finished = new ConcurrentQueue<(int, int, string)>();
 	int loadId;
 
-	// Fetches the URL off the main loop; status -1 with the error when it can't be reached.
+	// A page the host serves (Engine.WebPages, as the WWW stand-in reads) loads with 200; any other URL is fetched off the
+	// main loop, status -1 with the error when it can't be reached.
 	public void Load(string url, bool skipEncoding = false) {
 		Url = url; Html = null;
 		int id = ++loadId;
 		var queue = finished;
+		string page;
+		if (Application.internetReachability != NetworkReachability.NotReachable && Engine.WebPages.TryGetValue(url, out page)) {
+			Html = page;
+			queue.Enqueue((id, 200, url));
+			return;
+		}
 		Task.Run(async () => {
 			try {
 				using (var response = await http.GetAsync(url)) queue.Enqueue((id, (int)response.StatusCode, url));
