@@ -34,11 +34,17 @@ public static class Assets
         return Build.Prefab(name).AddComponent<Flowchart>();
     }
 
+    // A conversation line added to the dialog's "Start" block, after what it holds already.
+    public static Flowchart Line(Flowchart f, string text)
+    {
+        f.AddCommand<Conversation>("Start").ConversationText = text;
+        return f;
+    }
+
     // The new game's first dialog: a line, then a zone change to the barn (done when the dialog ends).
     public static Flowchart Intro1()
     {
-        var f = Dialog("Intro1");
-        f.AddCommand<Conversation>("Start").ConversationText = "Narrator: (the intro dialog's text is not shipped)";
+        var f = Line(Dialog("Intro1"), "Narrator: (the intro dialog's text is not shipped)");
         var zc = f.AddCommand<ZoneChange>("Start");
         Build.Set(zc, "zoneName", "Zone_Barn");
         Build.Set(zc, "zoneEntranceName", "Default");

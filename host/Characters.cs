@@ -68,16 +68,16 @@ public static class Characters
         return g;
     }
 
-    static CircleGuide CircleGuide()
+    public static CircleGuide CircleGuide(string name = "CircleGuide")
     {
-        var go = Build.Prefab("CircleGuide");
+        var go = Build.Prefab(name);
         var g = go.AddComponent<CircleGuide>();
         g.outerCircle = Build.Sprite2D<tk2dSprite>("Outer", go.transform);
         g.innerCircle = Build.Sprite2D<tk2dSprite>("Inner", go.transform);
         return g;
     }
 
-    static ArrowGuide ArrowGuide()
+    public static ArrowGuide ArrowGuide()
     {
         var go = Build.Prefab("ArrowGuide");
         var g = go.AddComponent<ArrowGuide>();
@@ -85,11 +85,9 @@ public static class Characters
         return g;
     }
 
-    static SkeletonAnimation SkeletonEffect(string name)
+    public static SkeletonAnimation SkeletonEffect(string name)
     {
-        var go = Build.Prefab(name);
-        var sk = go.AddComponent<SkeletonAnimation>();
-        return sk;
+        return Build.Prefab(name).AddComponent<SkeletonAnimation>();
     }
 
     public static Steven Steven()

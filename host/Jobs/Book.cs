@@ -14,7 +14,7 @@ public static class Book
     // An interactable entity on the glyphs' layer with a blank sprite.
     static GameObject Target(string name, Transform room, Vector2 pos)
     {
-        var go = Dialogs.Obj(name, room, pos);
+        var go = Puzzles.Obj(name, room, pos);
         go.layer = LayerMask.NameToLayer("Interactable");
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         go.AddComponent<ZoneObject>();
@@ -31,7 +31,7 @@ public static class Book
         Scenes.Entrance("Default", new Vector2(3f, 4.5f));
         Transform r0 = settings.zone[0, 0].nodeFolder, r1 = settings.zone[1, 0].nodeFolder, r2 = settings.zone[2, 0].nodeFolder;
 
-        var glyphs = Dialogs.Obj("Glyphs_Dialog", r0, new Vector2(8f, 4.5f));
+        var glyphs = Puzzles.Obj("Glyphs_Dialog", r0, new Vector2(8f, 4.5f));
         Dialogs.Trigger<ActivateableNodeEnter>(glyphs, "Glyphs", true).GetComponent<ActivateableNodeEnter>().onlyTriggerOnce = true;
         Target("Wall", r0, new Vector2(12f, 4.5f)).AddComponent<BookIllusionTarget>();
 
@@ -45,7 +45,7 @@ public static class Book
         var clock = Target("Clock", r2, new Vector2(40f, 4.5f)).AddComponent<BookTimeTarget>();
         clock.presentSprite = Build.Sprite2D<tk2dSprite>("Present", clock.transform);
         clock.pastSprite = Build.Sprite2D<tk2dSprite>("Past", clock.transform);
-        var past = Dialogs.Obj("Past_Trigger", r2, new Vector2(44f, 4.5f));
+        var past = Puzzles.Obj("Past_Trigger", r2, new Vector2(44f, 4.5f));
         Dialogs.WalkIn(past);
         clock.enabledPast = new MonoBehaviour[] { Dialogs.Trigger<ActivateableColliderTrigger>(past, "Past", false) };
         clock.enabledPresent = new MonoBehaviour[0];

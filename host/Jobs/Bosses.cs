@@ -12,7 +12,7 @@ public static class Bosses
     public static void Register()
     {
         foreach (var n in new[] { "Fable", "Jasper", "Moth", "Ruby" }) {
-            var f = Enemies.Line("Boss_" + n + "2", n + ": (the boss's end dialog is not shipped)");
+            var f = Assets.Line(Assets.Dialog("Boss_" + n + "2"), n + ": (the boss's end dialog is not shipped)");
             Build.Set(f.AddCommand<SetEventState>("Start"), "saveEventVar", f.AddVariable<BooleanVariable>("Boss_" + n));
             Build.Register("Dialogs/Boss_" + n + "2", f);
         }
@@ -22,7 +22,6 @@ public static class Bosses
         Engine.RegisterScene("Zone_Boss_Ruby", Ruby);
     }
 
-    static int Mask(params string[] layers) { return LayerMask.GetMask(layers); }
 
     // The room, its entrance, the end dialog object and the exit; returns the room's folder.
     static Transform Arena(string name)
@@ -77,8 +76,8 @@ public static class Bosses
         b.damage = 2;
         b.explodeRadius = 1.5f;
         b.explodeDelay = 0.5f;
-        b.explodeMask = Mask("Enemy", "Interactable");
-        b.characterMask = Mask("Character");
+        b.explodeMask = Characters.Mask("Enemy", "Interactable");
+        b.characterMask = Characters.Mask("Character");
         b.bombEffectPrefab = Characters.Effect("BombEffect").gameObject;
         b.spawnSnd = Build.Clip("BombSpawn");
         b.chargeSnd = Build.Clip("BombCharge");
@@ -94,7 +93,7 @@ public static class Bosses
         go.AddComponent<ZoneObject>();
         var el = go.AddComponent<ActivateableElemental>();
         el.activateElement = DamageType.Fire;
-        el.spearMask = Mask("Default");
+        el.spearMask = Characters.Mask("Default");
         var hit = Build.Child("HitCollider", go.transform);
         var c = hit.AddComponent<CircleCollider2D>();
         c.radius = 0.5f;
@@ -175,12 +174,12 @@ public static class Bosses
         j.spinSnd = Build.Clip("JasperSpin");
         j.throwSnd = Build.Clip("JasperThrow");
         j.impactSnds = Build.Clips("JasperImpact", 2);
-        j.smashAoEPrefab = Enemies.SkeletonPrefab("JasperSmash");
+        j.smashAoEPrefab = Characters.SkeletonEffect("JasperSmash");
         j.numThrows = 3;
         j.pickupParent = Build.Child("PickupParent", j.transform).transform;
         j.throwHitRadius = 1f;
         j.throwHitDelay = 1f;
-        j.obstacleMask = Mask("Obstacle", "Throwable");
+        j.obstacleMask = Characters.Mask("Obstacle", "Throwable");
         var hit = Build.Child("HitCollider", j.transform);
         var hc = hit.AddComponent<CircleCollider2D>();
         hc.radius = 1f;

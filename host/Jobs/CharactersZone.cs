@@ -12,29 +12,21 @@ public static class CharactersZone
     {
         Engine.RegisterScene("Zone_Gems", Zone_Gems);
         Build.Register("Dialogs/GemsIntro", GemsIntro());
-        Build.Register("Dialogs/GemSwitchTutorial", Say("GemSwitchTutorial", "Steven: (draw a gem's shape to call that gem)"));
-    }
-
-    static Flowchart Say(string name, string text)
-    {
-        var f = Assets.Dialog(name);
-        f.AddCommand<Conversation>("Start").ConversationText = text;
-        return f;
+        Build.Register("Dialogs/GemSwitchTutorial", Assets.Line(Assets.Dialog("GemSwitchTutorial"), "Steven: (draw a gem's shape to call that gem)"));
     }
 
     // The gems' intro: each is unlocked in the save and spawned beside the entrance; Garnet last, so she is the active gem.
     static Flowchart GemsIntro()
     {
         var f = Assets.Dialog("GemsIntro");
-        f.AddCommand<Conversation>("Start").ConversationText = "Steven: (the gems come)";
+        Assets.Line(f, "Steven: (the gems come)");
         var gems = new[] { CharacterManager.Characters.Pearl, CharacterManager.Characters.Amethyst, CharacterManager.Characters.Garnet };
         for (int i = 0; i < gems.Length; i++) {
             var u = f.AddCommand<UnlockCharacter>("Start");
             Build.Set(u, "character", gems[i]);
             Build.Set(u, "movePosition", new Vector2(4.5f, 3.5f + i));
         }
-        f.AddCommand<Conversation>("Start").ConversationText = "Garnet: (we are with you)";
-        return f;
+        return Assets.Line(f, "Garnet: (we are with you)");
     }
 
     // The barn's way to this zone: a zone trigger Steven walks into.
@@ -52,53 +44,10 @@ public static class CharactersZone
         t.zoneEntrance = "Default";
     }
 
-    static GameObject Obj(string name, Transform parent, Vector2 pos, string layer)
-    {
-        var go = Build.Child(name, parent);
-        go.transform.position = pos;
-        go.layer = LayerMask.NameToLayer(layer);
-        return go;
-    }
-
-    // The entity T on go, with a sprite, a zone object and a box collider.
-    static T Ent<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
-    {
-        go.AddComponent<tk2dSprite>();
-        go.AddComponent<ZoneObject>();
-        var box = go.AddComponent<BoxCollider2D>();
-        box.size = size;
-        box.isTrigger = trigger;
-        var e = go.AddComponent<T>();
-        e.spSecondary = new tk2dSprite[0];
-        e.deathSnds = Build.Clips(go.name + "Death", 1);
-        return e;
-    }
-
-    static T Saved<T>(T a, string saveEvent) where T : Activateable { a.saveStateEvent = saveEvent; return a; }
-
-    static Torch FireTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent)
-    {
-        var go = Obj(name, parent, pos, "Torch");
-        var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
-        el.activateElement = DamageType.Fire;
-        el.spearMask = Characters.Mask("Default");
-        var hc = Build.Child("HitCollider", go.transform);
-        var col = hc.AddComponent<CircleCollider2D>();
-        col.radius = 0.5f;
-        col.isTrigger = true;
-        el.hitCollider = hc.AddComponent<HitCollider>();
-        var t = Ent<Torch>(go, new Vector2(0.6f, 0.6f));
-        t.lit = lit;
-        t.fireSprite = Build.Child("Fire", go.transform).AddComponent<SkeletonAnimation>();
-        t.glowEffect = Build.Child("Glow", go.transform).AddComponent<ParticleSystem>();
-        t.litSnd = Build.Clip("TorchLit");
-        return t;
-    }
-
     // An enemy that walks to Steven and hits him, poofs into a gem at zero health and can be bubbled.
     public static Enemy Enemy(string name, Transform parent, Vector2 pos)
     {
-        var go = Obj(name, parent, pos, "Enemy");
+        var go = Puzzles.Obj(name, parent, pos, "Enemy");
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<CircleCollider2D>().radius = 0.4f;
         go.AddComponent<ZoneObject>();
@@ -146,41 +95,41 @@ public static class CharactersZone
         var r1 = settings.zone[1, 0].nodeFolder;
         var r3 = settings.zone[3, 0].nodeFolder;
 
-        var intro = Obj("GemsIntro_Dialog", r0, new Vector2(8f, 4.5f), "Default");
+        var intro = Puzzles.Obj("GemsIntro_Dialog", r0, new Vector2(8f, 4.5f), "Default");
         intro.AddComponent<ActivateableNodeEnter>().onlyTriggerOnce = true;
         var dialog = intro.AddComponent<DialogTrigger>();
         dialog.dialogName = "GemsIntro";
         dialog.dialogOnlyShowOnce = true;
 
         // What Steven's tap uses, Garnet smashes, Amethyst whips and winds.
-        Ent<EntityInteractable>(Obj("Lever", r0, new Vector2(3f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
+        Puzzles.Entity<EntityInteractable>(Puzzles.Obj("Lever", r0, new Vector2(3f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
             .gameObject.AddComponent<ActivateableInteract>().saveStateEvent = "State_Gems_Lever";
-        Ent<EntityInteractable>(Obj("Rock", r0, new Vector2(6f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
+        Puzzles.Entity<EntityInteractable>(Puzzles.Obj("Rock", r0, new Vector2(6f, 7.5f), "Interactable"), new Vector2(0.8f, 0.8f))
             .gameObject.AddComponent<Smashable>().saveStateEvent = "State_Gems_Rock";
-        var hook = Ent<EntityInteractable>(Obj("Hook", r0, new Vector2(9f, 7.5f), "Pullable"), new Vector2(0.6f, 0.6f));
+        var hook = Puzzles.Entity<EntityInteractable>(Puzzles.Obj("Hook", r0, new Vector2(9f, 7.5f), "Pullable"), new Vector2(0.6f, 0.6f));
         var pull = hook.gameObject.AddComponent<Pullable>();
         pull.saveStateEvent = "State_Gems_Hook";
         pull.pullPoint = Build.Child("PullPoint", hook.transform).transform;
-        var gear = Obj("GearPad", r0, new Vector2(12f, 7.5f), "Wind");
-        Saved(gear.AddComponent<ActivateableWind>(), "State_Gems_Gear").windTime = 0.5f;
-        Ent<GearPad>(gear, new Vector2(1f, 1f), true);
+        var gear = Puzzles.Obj("GearPad", r0, new Vector2(12f, 7.5f), "Wind");
+        Puzzles.Saved(gear.AddComponent<ActivateableWind>(), "State_Gems_Gear").windTime = 0.5f;
+        Puzzles.Entity<GearPad>(gear, new Vector2(1f, 1f), true);
 
         // Garnet lifts the block and throws it onto the plate (Amethyst can whip it there too).
-        var block = Ent<EntityInteractable>(Obj("Block", r0, new Vector2(6f, 2f), "Throwable"), new Vector2(0.8f, 0.8f));
+        var block = Puzzles.Entity<EntityInteractable>(Puzzles.Obj("Block", r0, new Vector2(6f, 2f), "Throwable"), new Vector2(0.8f, 0.8f));
         block.gameObject.AddComponent<Rigidbody2D>();
         block.gameObject.AddComponent<Throwable>();
-        var plate = Obj("PressurePlate", r0, new Vector2(10f, 2f), "Pressure");
-        Saved(plate.AddComponent<ActivateablePressure>(), "State_Gems_Plate");
-        Ent<PressurePlate>(plate, new Vector2(1.2f, 1.2f), true);
+        var plate = Puzzles.Obj("PressurePlate", r0, new Vector2(10f, 2f), "Pressure");
+        Puzzles.Saved(plate.AddComponent<ActivateablePressure>(), "State_Gems_Plate");
+        Puzzles.Entity<PressurePlate>(plate, new Vector2(1.2f, 1.2f), true);
 
         // Pearl's spear passes the lit torch (fire) and lights the unlit one.
-        FireTorch("Torch_Lit", r0, new Vector2(10f, 5f), true, null);
-        FireTorch("Torch_Unlit", r0, new Vector2(13f, 5f), false, "State_Gems_Torch");
+        Puzzles.ElementalTorch("Torch_Lit", r0, new Vector2(10f, 5f), true, null, "Torch");
+        Puzzles.ElementalTorch("Torch_Unlit", r0, new Vector2(13f, 5f), false, "State_Gems_Torch", "Torch");
 
         Enemy("Enemy_A", r1, new Vector2(26f, 3f));
         Enemy("Enemy_B", r1, new Vector2(26f, 6f));
 
-        var aura = Ent<EntityInteractable>(Obj("HealAura", r3, new Vector2(56f, 7f), "Default"), new Vector2(2f, 2f), true);
+        var aura = Puzzles.Entity<EntityInteractable>(Puzzles.Obj("HealAura", r3, new Vector2(56f, 7f), "Default"), new Vector2(2f, 2f), true);
         aura.gameObject.AddComponent<HealAura>();
         Build.Finish();
     }

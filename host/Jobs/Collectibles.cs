@@ -1,6 +1,5 @@
 // Job 13's zone "Zone_Chests": chests holding a key, four yellow sigils, a pal, the costume chest and an item lying on
 // the ground; the pals and items the pause screens list; the costume dialogs. Two rooms (16 x 9), entered at "Default".
-using Fungus;
 using Spine.Unity;
 using UnityEngine;
 
@@ -9,15 +8,8 @@ public static class Collectibles
     public static void Register()
     {
         Engine.RegisterScene("Zone_Chests", Zone_Chests);
-        Build.Register("Dialogs/SkinsLocked", Say("SkinsLocked", "Steven: (locked: four sigils of each colour are needed)"));
-        Build.Register("Dialogs/SkinsUnlocked", Say("SkinsUnlocked", "Steven: (a new costume)"));
-    }
-
-    static Flowchart Say(string name, string text)
-    {
-        var f = Assets.Dialog(name);
-        f.AddCommand<Conversation>("Start").ConversationText = text;
-        return f;
+        Build.Register("Dialogs/SkinsLocked", Assets.Line(Assets.Dialog("SkinsLocked"), "Steven: (locked: four sigils of each colour are needed)"));
+        Build.Register("Dialogs/SkinsUnlocked", Assets.Line(Assets.Dialog("SkinsUnlocked"), "Steven: (a new costume)"));
     }
 
     // The pals the pals screen lists (a pal's id is the save event its chest sets).

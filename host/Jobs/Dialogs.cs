@@ -16,7 +16,7 @@ public static class Dialogs
         Build.Register("Dialogs/Farewell", Farewell());
         Build.Register("Dialogs/Glyphs", Glyphs());
         Build.Register("Dialogs/Past", Past());
-        Build.Register("Dialogs/DEBUG_Skip", Line(Assets.Dialog("DEBUG_Skip"), "Nobody: (not played by the test screen)"));
+        Build.Register("Dialogs/DEBUG_Skip", Assets.Line(Assets.Dialog("DEBUG_Skip"), "Nobody: (not played by the test screen)"));
     }
 
     // Adds a command to the "Start" block and sets its serialized fields from name/value pairs.
@@ -27,27 +27,21 @@ public static class Dialogs
         return c;
     }
 
-    static Flowchart Line(Flowchart f, string text)
-    {
-        f.AddCommand<Conversation>("Start").ConversationText = text;
-        return f;
-    }
-
     // Room 0 of Zone_Dialogs, walked into: the cutscene commands on characters, props and the camera, and an enemy made.
     public static Flowchart Talk()
     {
-        var f = Line(Assets.Dialog("Talk"), "Connie: Steven, look at that lion!");
+        var f = Assets.Line(Assets.Dialog("Talk"), "Connie: Steven, look at that lion!");
         Cmd<AnimateCharacter>(f, "character", CharacterManager.Characters.Steven, "animName", "Wave", "skinName", "Happy", "flipX", true);
         Cmd<MoveCharacter>(f, "character", CharacterManager.Characters.Connie, "movePosition", new Vector2(6f, 3f));
         Cmd<FollowCamera>(f, "followObjectName", "Lion");
         Cmd<MoveProp>(f, "propName", "Lion", "moveObjectName", "LionSpot", "speed", 4f);
         Cmd<AnimateProp>(f, "propName", "Lion", "animName", "Roar", "flipX", true);
-        Line(f, "Lion: ...\nSteven: He wants us to follow him.");
+        Assets.Line(f, "Lion: ...\nSteven: He wants us to follow him.");
         Cmd<MoveCamera>(f, "movePosition", new Vector2(8f, 4.5f), "moveDuration", 0.5f);
         Cmd<Flash>(f);
         Cmd<CreateObject>(f, "prefab", Watermelon().gameObject, "createdObjectName", "Watermelon", "createPosObjectName", "Crate");
         Cmd<DestroyObject>(f, "objName", "Crate");
-        return Line(f, "Steven: A watermelon Steven!");
+        return Assets.Line(f, "Steven: A watermelon Steven!");
     }
 
     // Room 1, tapped (again and again): save values read into variables, a sigil given and the items shown after.
@@ -61,7 +55,7 @@ public static class Dialogs
         Cmd<LoadEventState>(f, "saveEventId", "Zone_Barn", "booleanVariable", f.AddVariable<BooleanVariable>("barnVisited"));
         Cmd<IncrementItemCount>(f, "saveItemVar", sigils, "incAmount", 1);
         Cmd<ShowItems>(f);
-        return Line(f, "Connie: A white sigil!");
+        return Assets.Line(f, "Connie: A white sigil!");
     }
 
     // Room 2, entered: Garnet joins, then off to the book's zone by teleport.
@@ -69,7 +63,7 @@ public static class Dialogs
     {
         var f = Assets.Dialog("Farewell");
         Cmd<UnlockCharacter>(f, "character", CharacterManager.Characters.Garnet, "moveObjectName", "GarnetSpot");
-        Line(f, "Garnet: Come with me.");
+        Assets.Line(f, "Garnet: Come with me.");
         return Cmd<ZoneChange>(f, "zoneName", Book.Zone, "zoneEntranceName", "Default", "teleport", true).GetFlowchart();
     }
 
@@ -80,7 +74,7 @@ public static class Dialogs
         foreach (var shape in new[] { GestureShape.Illusion, GestureShape.Sequence, GestureShape.Time, GestureShape.Navigation })
             Cmd<SetEventState>(f, "saveEventVar", f.AddVariable<BooleanVariable>("Glyph_" + shape));
         Cmd<OpenBook>(f, "inDialog", true, "inDialogShowHide", true);
-        Line(f, "Steven: The book is glowing!");
+        Assets.Line(f, "Steven: The book is glowing!");
         Cmd<OpenBook>(f, "inDialog", true, "inDialogShowHide", false);
         Cmd<CreateGestureAnimation>(f, "prefab", GestureHint(), "gesture", DialogGestureAnimation.Gesture.Illusion, "createPosObjectName", "Wall");
         return Cmd<OpenBook>(f).GetFlowchart();
@@ -89,7 +83,7 @@ public static class Dialogs
     // The book's zone, only in the past: back to the title screen.
     public static Flowchart Past()
     {
-        var f = Line(Assets.Dialog("Past"), "Steven: It's the past!");
+        var f = Assets.Line(Assets.Dialog("Past"), "Steven: It's the past!");
         return Cmd<ZoneChange>(f, "zoneName", "Title").GetFlowchart();
     }
 
@@ -131,13 +125,6 @@ public static class Dialogs
         return hint;
     }
 
-    public static GameObject Obj(string name, Transform room, Vector2 pos)
-    {
-        var go = Build.Child(name, room);
-        go.transform.position = pos;
-        return go;
-    }
-
     // A dialog started by the given Activateable on the object.
     public static DialogTrigger Trigger<A>(GameObject go, string dialog, bool once, bool repeatable = false) where A : Activateable
     {
@@ -166,24 +153,24 @@ public static class Dialogs
         Scenes.Entrance("Default", new Vector2(4f, 4.5f));
         Transform r0 = settings.zone[0, 0].nodeFolder, r1 = settings.zone[1, 0].nodeFolder, r2 = settings.zone[2, 0].nodeFolder;
 
-        var talk = Obj("Talk_Trigger", r0, new Vector2(10f, 4.5f));
+        var talk = Puzzles.Obj("Talk_Trigger", r0, new Vector2(10f, 4.5f));
         WalkIn(talk);
         Trigger<ActivateableColliderTrigger>(talk, "Talk", true);
-        var lion = Obj("Lion", r0, new Vector2(13f, 7f)).AddComponent<DialogProp>();
+        var lion = Puzzles.Obj("Lion", r0, new Vector2(13f, 7f)).AddComponent<DialogProp>();
         Build.Child("Skeleton", lion.transform).AddComponent<SkeletonAnimation>();
         lion.walkAnim = "Walk";
         lion.idleAnim = "Idle";
-        Obj("LionSpot", r0, new Vector2(15f, 7f));
-        Obj("Crate", r0, new Vector2(12f, 2f));
+        Puzzles.Obj("LionSpot", r0, new Vector2(15f, 7f));
+        Puzzles.Obj("Crate", r0, new Vector2(12f, 2f));
 
-        var sign = Obj("Gift_Sign", r1, new Vector2(24f, 6f));
+        var sign = Puzzles.Obj("Gift_Sign", r1, new Vector2(24f, 6f));
         sign.layer = LayerMask.NameToLayer("Interactable");
         sign.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
         Trigger<ActivateableInteract>(sign, "Gift", false, true);
 
-        var farewell = Obj("Farewell_Dialog", r2, new Vector2(40f, 4.5f));
+        var farewell = Puzzles.Obj("Farewell_Dialog", r2, new Vector2(40f, 4.5f));
         Trigger<ActivateableNodeEnter>(farewell, "Farewell", true).GetComponent<ActivateableNodeEnter>().onlyTriggerOnce = true;
-        Obj("GarnetSpot", r2, new Vector2(42f, 6f));
+        Puzzles.Obj("GarnetSpot", r2, new Vector2(42f, 6f));
         Build.Finish();
     }
 

@@ -2,7 +2,6 @@
 // Rooms 0, 2 and 4 of a row of five (16 x 9 each) hold the content, apart so that no spawner wakes beside another room:
 // room 0 (entrance "Default"): an Enemy that walks in (MoveSpawn) behind a wall, a walker (PathingAILerp), ClearEnemies;
 // room 2 ("Spawner"): an EnemySpawner of jumping enemies (JumpSpawn); room 4 ("Mixed"): the subtypes.
-using Fungus;
 using Pathfinding;
 using Spine.Unity;
 using UnityEngine;
@@ -12,18 +11,9 @@ public static class Enemies
     public static void Register()
     {
         Engine.RegisterScene("Zone_Enemies", Zone_Enemies);
-        Build.Register("Dialogs/BubbleTutorial", Line("BubbleTutorial", "Steven: Bubble the gem before it comes back!"));
+        Build.Register("Dialogs/BubbleTutorial", Assets.Line(Assets.Dialog("BubbleTutorial"), "Steven: Bubble the gem before it comes back!"));
     }
 
-    public static int Mask(params string[] layers) { return LayerMask.GetMask(layers); }
-
-    // A dialog of one line, then whatever commands the caller adds.
-    public static Flowchart Line(string name, string text)
-    {
-        var f = Assets.Dialog(name);
-        f.AddCommand<Conversation>("Start").ConversationText = text;
-        return f;
-    }
 
     public static void Zone_Enemies()
     {
@@ -93,7 +83,7 @@ public static class Enemies
         target.transform.position = to;
         var mover = Build.Child("Movement", go.transform);
         mover.AddComponent<Seeker>();
-        mover.AddComponent<Raycast2DModifier>().mask = Mask("Obstacle");
+        mover.AddComponent<Raycast2DModifier>().mask = Characters.Mask("Obstacle");
         var ai = mover.AddComponent<PathingAILerp>();
         ai.target = target.transform;
         ai.speed = 3f;
@@ -124,11 +114,11 @@ public static class Enemies
         e.hitDelay = 0.3f;
         e.attackDelay = 1.5f;
         e.damage = 1;
-        e.hitMask = Mask("Character");
+        e.hitMask = Characters.Mask("Character");
         e.walkDelay = 0.4f;
-        e.hitGuidePrefab = CircleGuide();
+        e.hitGuidePrefab = Characters.CircleGuide("HitGuide");
         e.guideColor = Color.red;
-        e.poofPrefab = SkeletonPrefab("Poof");
+        e.poofPrefab = Characters.SkeletonEffect("Poof");
         if (gem) e.bubblePrefab = Build.Prefab("Bubble").AddComponent<tk2dSprite>();
         e.attackSnd = Build.Clip(go.name + "Attack");
         e.walkSnd = Build.Clip(go.name + "Walk");
@@ -153,8 +143,8 @@ public static class Enemies
         e.range = 5f;
         e.hitRange = 0.6f;
         e.hitDelay = 0.1f;
-        e.chargeGuidePrefab = ArrowGuide();
-        e.obstacleMask = Mask("Obstacle");
+        e.chargeGuidePrefab = Characters.ArrowGuide();
+        e.obstacleMask = Characters.Mask("Obstacle");
         var hit = Build.Child("HitCollider", e.transform);
         var c = hit.AddComponent<CircleCollider2D>();
         c.isTrigger = true;
@@ -168,7 +158,7 @@ public static class Enemies
         e.range = 5f;
         e.hitRange = 0.3f;
         e.beam = Build.Child("Beam", e.transform).AddComponent<SkeletonAnimation>();
-        e.laserGuidePrefab = ArrowGuide();
+        e.laserGuidePrefab = Characters.ArrowGuide();
         e.burrowSnd = Build.Clip("Burrow");
         e.uprootSnd = Build.Clip("Uproot");
         return e;
@@ -197,27 +187,5 @@ public static class Enemies
         p.expireTime = 8f;
         p.spSecondary = new tk2dSprite[0];
         return p;
-    }
-
-    public static SkeletonAnimation SkeletonPrefab(string name)
-    {
-        return Build.Prefab(name).AddComponent<SkeletonAnimation>();
-    }
-
-    public static CircleGuide CircleGuide()
-    {
-        var go = Build.Prefab("HitGuide");
-        var g = go.AddComponent<CircleGuide>();
-        g.outerCircle = Build.Sprite2D<tk2dSprite>("Outer", go.transform);
-        g.innerCircle = Build.Sprite2D<tk2dSprite>("Inner", go.transform);
-        return g;
-    }
-
-    public static ArrowGuide ArrowGuide()
-    {
-        var go = Build.Prefab("ArrowGuide");
-        var g = go.AddComponent<ArrowGuide>();
-        g.arrow = Build.Sprite2D<tk2dSlicedSprite>("Arrow", go.transform);
-        return g;
     }
 }

@@ -29,7 +29,7 @@ public static class Puzzles
         return Entity<T>(Obj(name, parent, pos, layer), size, trigger);
     }
 
-    static T Saved<T>(T a, string saveEvent) where T : Activateable { a.saveStateEvent = saveEvent; return a; }
+    public static T Saved<T>(T a, string saveEvent) where T : Activateable { a.saveStateEvent = saveEvent; return a; }
 
     static Door Door(string name, Transform parent, Vector2 pos, Activateable trigger)
     {
@@ -224,7 +224,7 @@ public static class Puzzles
     }
 
     // Adds the entity T to an object that may already hold its Activateable, with a sprite and a box collider.
-    static T Entity<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
+    public static T Entity<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
     {
         go.AddComponent<tk2dSprite>();
         go.AddComponent<Renderer>();
@@ -248,9 +248,9 @@ public static class Puzzles
         return t;
     }
 
-    static Torch ElementalTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent)
+    public static Torch ElementalTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent, string layer = "Interactable")
     {
-        var go = Obj(name, parent, pos, "Interactable");
+        var go = Obj(name, parent, pos, layer);
         var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
         el.activateElement = DamageType.Fire;
         el.spearMask = Characters.Mask("Default");
