@@ -23,8 +23,8 @@ namespace UnityEngine
         // Force mode: the velocity changes by force / mass * dt at the next step (mass 1).
         public void AddForce(Vector2 force) { pendingForce += force; }
 
-        // Sweeps each collider attached to this body along direction; solid colliders of other bodies only
-        // (the project's layer collision matrix isn't known, so every layer counts). Results sorted by distance.
+        // Sweeps each collider attached to this body along direction; solid colliders of other bodies only, on layers
+        // the layer collision matrix lets meet the body's. Results sorted by distance.
         public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = Mathf.Infinity)
         {
             var hits = new List<RaycastHit2D>();
@@ -36,6 +36,7 @@ namespace UnityEngine
                 foreach (Collider2D c in all)
                 {
                     if (!c.isActiveAndEnabled || c.isTrigger || c.attachedRigidbody == this) continue;
+                    if (Physics2D.GetIgnoreLayerCollision(own.gameObject.layer, c.gameObject.layer)) continue;
                     if (Physics2D.Sweep(s, direction, distance, c, out RaycastHit2D h)) hits.Add(h);
                 }
             }
