@@ -180,7 +180,7 @@ public class CharacterEntity : EntityMobile {
 
 	#region Move
 	public void Move(Vector3 targetPos) {
-		// State changes first so Move_Exit of a prior move runs before the new target is set.
+		// State changes first so a prior state's Exit runs before the new target is set; Move stays Move.
 		fsm.ChangeState(States.Move);
 
 		pathing.TargetPos = targetPos;

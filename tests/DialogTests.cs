@@ -194,4 +194,20 @@ public class DialogTests : GameTest
         Commands.Click("BackButton");
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Title", 2f));
     }
+
+    // A tap on the sign while Steven is already walking turns the walk into the interaction: Gift plays.
+    [Fact]
+    public void TappingTheSignWhileWalkingPlaysItsDialog()
+    {
+        GM.SG.MarkDialogPlayed("Talk");
+        EnterZone("Zone_Dialogs");
+        Tap(17f, 4.5f);
+        Assert.True(RunUntil(() => GM.Z.currentNodeX == 1 && GM.state == GM.GameState.Game, 6f));
+        Commands.Wait(1f);
+        Tap(30f, 2f);
+        Commands.Wait(0.3f);
+        Assert.Equal("Move", State(GM.C.Get(C.Steven)));
+        Tap(24f, 6f);
+        Assert.True(RunUntil(() => GM.state == GM.GameState.Dialog, 6f), "Gift did not play");
+    }
 }

@@ -10,7 +10,7 @@ namespace MonsterLove.StateMachine
     interface IStateMachineTick { void Tick(int which); }
 
     // A coroutine Exit keeps the old state (without updates) until it ends, then the latest requested state is entered;
-    // while a coroutine Enter runs, the new state gets no updates; changing to the current state runs its Exit and Enter again.
+    // while a coroutine Enter runs, the new state gets no updates; changing to the current state does nothing, as in MonsterLove.
     public class StateMachine<T> : IStateMachineTick where T : struct, Enum
     {
         const int ENTER = 0, EXIT = 1, UPDATE = 2;
@@ -50,6 +50,7 @@ namespace MonsterLove.StateMachine
 
         public void ChangeState(T newState)
         {
+            if (hasState && state.Equals(newState)) return;
             if (exiting) { pending = newState; return; }
             version++;
             if (entering) {
