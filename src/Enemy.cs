@@ -624,5 +624,9 @@ public class Enemy : EntityMobile, IBubbleTarget {
 	public override void OnDestroy() {
 		base.OnDestroy();
 		GM.S.RemoveLoopSource(walkingEffectSrc);
+		if (GM.Z != null) {
+			GM.Z.OnNodeChange -= OnNodeChange;
+			GM.Z.EnemyDied(this);
+		}
 	}
 }

@@ -184,4 +184,25 @@ public class EnemyTests : GameTest
         Commands.Wait(1f);
         Assert.InRange(c.pos.x, 73.75f + c.radius - 0.05f, 74.5f);
     }
+
+    // The spawner destroys its enemies when Steven leaves its room: the rooms entered after are out of combat and their
+    // room changes log no error.
+    [Fact]
+    public void LeavingTheSpawnersRoomLeavesNoCombatBehind()
+    {
+        EnterZone("Zone_Enemies", "Spawner");
+        Assert.True(RunUntil(() => Object.FindObjectOfType<Enemy>() != null, 3f));
+        foreach (var (x, room) in new[] { (49f, 3), (47f, 2) }) {
+            DialogTests.Tap(x, 4.5f);
+            var log = new System.IO.StringWriter();
+            var stdout = System.Console.Out;
+            System.Console.SetOut(log);
+            try {
+                Assert.True(RunUntil(() => GM.Z.currentNodeX == room && GM.state == GM.GameState.Game, 6f));
+            } finally { System.Console.SetOut(stdout); }
+            Assert.False(GM.Z.InCombat, "in combat in room " + room);
+            Assert.DoesNotContain("ERROR", log.ToString());
+            Commands.Wait(1f);
+        }
+    }
 }
