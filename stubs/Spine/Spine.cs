@@ -7,17 +7,13 @@ namespace Spine {
 		public string name;
 		public float duration;
 		public string Name { get { return name; } }
-		public float Duration { get { return duration; } set { duration = value; } }
+		public float Duration { get { return duration; } }
 		// Stand-in's own constructor: an animation is a name and a length.
 		public Animation(string name, float duration) { this.name = name; this.duration = duration; }
 	}
 
 	public class SkeletonData {
-		// Stand-in's own: the length given to animations made on first use (by name, else DefaultDuration).
-		public static float DefaultDuration = 1f;
-		public static Dictionary<string, float> DefaultDurations = new Dictionary<string, float>();
-
-		// The host may add animations (with their lengths); names played but not added are made on first use.
+		// The host may add animations (with their lengths); names played but not added are made on first use, 1 s long.
 		public List<Animation> Animations = new List<Animation>();
 
 		public Animation FindAnimation(string animationName) {
@@ -28,8 +24,7 @@ namespace Spine {
 		internal Animation FindOrAdd(string animationName) {
 			var a = FindAnimation(animationName);
 			if (a != null) return a;
-			float d;
-			a = new Animation(animationName, DefaultDurations.TryGetValue(animationName, out d) ? d : DefaultDuration);
+			a = new Animation(animationName, 1f);
 			Animations.Add(a);
 			return a;
 		}
@@ -41,11 +36,10 @@ namespace Spine {
 		public bool FlipX { get; set; }
 		// Stand-in's own read-back of what was set.
 		public string SkinName { get; private set; }
-		public Color Color { get; private set; } = Color.white;
 
 		internal Skeleton(SkeletonData data, object owner) { Data = data; this.owner = owner; }
 		public void SetSkin(string skinName) { SkinName = skinName; }
-		public void SetColor(Color color) { Color = color; }
+		public void SetColor(Color color) { }
 		public void SetSlotsToSetupPose() { }
 		public void SetToSetupPose() { }
 	}
