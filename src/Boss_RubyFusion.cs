@@ -355,7 +355,7 @@ public class Boss_RubyFusion : Enemy
     {
         SplitEnded = false;
         GM.S.PlayEffectOnce(unfuseSnd);
-        PlayAnim("Fuse", false, true);
+        PlayAnim("Fuse", false, playbackBackwards: true);
 
         yield return new WaitForSeconds(0.4f);
         skAnim.state.TimeScale = 0;
@@ -428,7 +428,7 @@ public class Boss_RubyFusion : Enemy
         yield return new WaitForSeconds(1);
         GM.C.CamFlash();
         r.enabled = true;
-        PlayAnim("Fuse", false, true);
+        PlayAnim("Fuse", false, playbackBackwards: true);
         yield return WaitForAnim();
 
         fsm.ChangeState(States.Scanning);

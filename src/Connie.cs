@@ -135,13 +135,13 @@ public class Connie : CharacterEntity {
 	#endregion
 
 	#region Skin
-	public override void PlayAnim (string anim, bool loop = true, bool reset = false) {
+	public override void PlayAnim (string anim, bool loop = true, bool reset = false, bool playbackBackwards = false) {
 		if (anim == "Walk" || anim == "Idle") {
 			// Walk and Idle are played as their _Combat or _Default variant; callers pass the bare
 			// name.
 			anim += GM.Z.InCombat ? "_Combat" : "_Default";
 		}
-		base.PlayAnim(anim, loop, reset);
+		base.PlayAnim(anim, loop, reset, playbackBackwards);
 	}
 	public override void AddAnim (string anim, bool loop = true) {
 		if (anim == "Walk" || anim == "Idle") {

@@ -72,12 +72,12 @@ public class EnemyShockOrb : Enemy
 		return base.AttackRoutine(target);
 	}
 
-	public override void PlayAnim (string anim, bool loop = true, bool reset = false)
+	public override void PlayAnim (string anim, bool loop = true, bool reset = false, bool playbackBackwards = false)
 	{
 		if (anim == "Idle")
 			anim += shockDowntimeTimer <= 0 ? "_Shock" : "_Normal";
 
-		base.PlayAnim(anim, loop, reset);
+		base.PlayAnim(anim, loop, reset, playbackBackwards);
 	}
 	
 	public override void AddAnim (string anim, bool loop = true)

@@ -112,10 +112,10 @@ public class EntityMobile : Entity {
 
     /* Animation methods */
 
-    public virtual void PlayAnim(string anim, bool loop = true, bool reset = false) {
+    public virtual void PlayAnim(string anim, bool loop = true, bool reset = false, bool playbackBackwards = false) {
         // Skips restarting an animation that is already playing unless reset is set.
         if (reset ||skAnim.AnimationName != anim)
-            skAnim.state.SetAnimation(0, anim, loop);
+            skAnim.state.SetAnimation(0, anim, loop).Reverse = playbackBackwards;
     }
 
     public virtual void AddAnim(string anim, bool loop = true) {

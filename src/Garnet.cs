@@ -14,7 +14,7 @@ public class Garnet : CharacterGem {
 	#endregion
 
 	#region Animations
-	public override void PlayAnim(string anim, bool loop = true, bool reset = false) {
+	public override void PlayAnim(string anim, bool loop = true, bool reset = false, bool playbackBackwards = false) {
 		if (anim == "Walk" || anim == "Idle") {
 			if (pickupSkill.Grabbing) {
 				// Walk and Idle switch to _Lift variants while carrying an object.
@@ -22,7 +22,7 @@ public class Garnet : CharacterGem {
 			}
 		}
 
-		base.PlayAnim(anim, loop, reset);
+		base.PlayAnim(anim, loop, reset, playbackBackwards);
 	}
 	#endregion
 

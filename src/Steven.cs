@@ -119,14 +119,14 @@ public class Steven : CharacterEntity
         }
     }
 
-    public override void PlayAnim(string anim, bool loop = true, bool reset = false) {
+    public override void PlayAnim(string anim, bool loop = true, bool reset = false, bool playbackBackwards = false) {
         if (anim == "Walk" || anim == "Idle") {
             // Walk and Idle are expanded to _Combat or _Default variants, depending on combat
             // state.
             anim += (GM.Z.InCombat) ? "_Combat" : "_Default";
         }
         
-        base.PlayAnim(anim, loop, reset);
+        base.PlayAnim(anim, loop, reset, playbackBackwards);
     }
 
     public override void AddAnim(string anim, bool loop = true) {

@@ -131,4 +131,15 @@ public class BossTests : GameTest
         Assert.True(RunUntil(() => r == null, 2f));
         AssertBeaten("Ruby");
     }
+
+    [Fact]
+    public void RubysSplitPlaysFuseBackwards()
+    {
+        var r = Boss<Boss_RubyFusion>("Ruby");
+        Assert.True(RunUntil(() => EnemyTests.State(r) == Enemy.States.Idle, 20f), "never rested");
+        BombAt(Object.FindObjectOfType<Bomb>(), r);
+        var entry = ((Spine.Unity.SkeletonAnimation)Private(r, "skAnim")).state.GetCurrent(0);
+        Assert.Equal("Fuse", entry.Animation.Name);
+        Assert.True(entry.Reverse);
+    }
 }

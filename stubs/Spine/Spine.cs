@@ -51,6 +51,7 @@ namespace Spine {
 		internal float delay, nextComplete;
 		public Animation Animation { get { return animation; } }
 		public float TrackTime { get; set; }
+		public bool Reverse { get; set; }
 		public bool IsComplete { get { return TrackTime >= animation.duration; } }
 
 		internal TrackEntry(Animation animation, bool loop) { this.animation = animation; this.loop = loop; nextComplete = animation.duration; }
