@@ -183,13 +183,13 @@ public class DialogTests : GameTest
         Console.SetOut(log);
         try {
             Commands.Start("DialogTest");
-            RunUntil(() => log.ToString().Contains("It's the past!"), 60f);
+            RunUntil(() => log.ToString().Contains("(Past, line 1)"), 60f);
         } finally { Console.SetOut(stdout); }
         var text = log.ToString();
         Assert.DoesNotContain("A: test", text);
         Assert.DoesNotContain("A: page", text);
         Assert.DoesNotContain("(not played by the test screen)", text);
-        int talk = text.IndexOf("Steven: A watermelon Steven!"), gift = text.IndexOf("Connie: A white sigil!");
+        int talk = text.IndexOf("Steven: (Talk, line 4)"), gift = text.IndexOf("Connie: (Gift, line 1)");
         Assert.True(text.IndexOf("Narrator:") >= 0 && talk > 0 && gift > talk, text);
         Commands.Click("BackButton");
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Title", 2f));

@@ -306,7 +306,7 @@ public static class Bosses
         r.kickSnds = Build.Clips("RubyKick", 2);
         r.slamSnd = Build.Clip("RubySlam");
         r.tiredSnd = Build.Clip("RubyTired");
-        r.rubyPieceNames = new[] { "Army", "Navy", "Doc" };
+        r.rubyPieceNames = new[] { "A", "B", "C" };
         r.rubyPiecePrefab = Enemies.Setup<Boss_RubyPiece>(Build.Prefab("RubyPiece"), 1, false);
 
         // Bombs for the player: a spawner that refills one at a time (switched on by Ruby).

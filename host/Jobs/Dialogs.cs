@@ -30,18 +30,18 @@ public static class Dialogs
     // Room 0 of Zone_Dialogs, walked into: the cutscene commands on characters, props and the camera, and an enemy made.
     public static Flowchart Talk()
     {
-        var f = Assets.Line(Assets.Dialog("Talk"), "Connie: Steven, look at that lion!");
+        var f = Assets.Line(Assets.Dialog("Talk"), "Connie: (Talk, line 1)");
         Cmd<AnimateCharacter>(f, "character", CharacterManager.Characters.Steven, "animName", "Wave", "skinName", "Happy", "flipX", true);
         Cmd<MoveCharacter>(f, "character", CharacterManager.Characters.Connie, "movePosition", new Vector2(6f, 3f));
         Cmd<FollowCamera>(f, "followObjectName", "Lion");
         Cmd<MoveProp>(f, "propName", "Lion", "moveObjectName", "LionSpot", "speed", 4f);
         Cmd<AnimateProp>(f, "propName", "Lion", "animName", "Roar", "flipX", true);
-        Assets.Line(f, "Lion: ...\nSteven: He wants us to follow him.");
+        Assets.Line(f, "Lion: (Talk, line 2)\nSteven: (Talk, line 3)");
         Cmd<MoveCamera>(f, "movePosition", new Vector2(8f, 4.5f), "moveDuration", 0.5f);
         Cmd<Flash>(f);
         Cmd<CreateObject>(f, "prefab", Watermelon().gameObject, "createdObjectName", "Watermelon", "createPosObjectName", "Crate");
         Cmd<DestroyObject>(f, "objName", "Crate");
-        return Assets.Line(f, "Steven: A watermelon Steven!");
+        return Assets.Line(f, "Steven: (Talk, line 4)");
     }
 
     // Room 1, tapped (again and again): save values read into variables, a sigil given and the items shown after.
@@ -55,7 +55,7 @@ public static class Dialogs
         Cmd<LoadEventState>(f, "saveEventId", "Zone_Barn", "booleanVariable", f.AddVariable<BooleanVariable>("barnVisited"));
         Cmd<IncrementItemCount>(f, "saveItemVar", sigils, "incAmount", 1);
         Cmd<ShowItems>(f);
-        return Assets.Line(f, "Connie: A white sigil!");
+        return Assets.Line(f, "Connie: (Gift, line 1)");
     }
 
     // Room 2, entered: Garnet joins, then off to the book's zone by teleport.
@@ -63,7 +63,7 @@ public static class Dialogs
     {
         var f = Assets.Dialog("Farewell");
         Cmd<UnlockCharacter>(f, "character", CharacterManager.Characters.Garnet, "moveObjectName", "GarnetSpot");
-        Assets.Line(f, "Garnet: Come with me.");
+        Assets.Line(f, "Garnet: (Farewell, line 1)");
         return Cmd<ZoneChange>(f, "zoneName", Book.Zone, "zoneEntranceName", "Default", "teleport", true).GetFlowchart();
     }
 
@@ -74,7 +74,7 @@ public static class Dialogs
         foreach (var shape in new[] { GestureShape.Illusion, GestureShape.Sequence, GestureShape.Time, GestureShape.Navigation })
             Cmd<SetEventState>(f, "saveEventVar", f.AddVariable<BooleanVariable>("Glyph_" + shape));
         Cmd<OpenBook>(f, "inDialog", true, "inDialogShowHide", true);
-        Assets.Line(f, "Steven: The book is glowing!");
+        Assets.Line(f, "Steven: (Glyphs, line 1)");
         Cmd<OpenBook>(f, "inDialog", true, "inDialogShowHide", false);
         Cmd<CreateGestureAnimation>(f, "prefab", GestureHint(), "gesture", DialogGestureAnimation.Gesture.Illusion, "createPosObjectName", "Wall");
         return Cmd<OpenBook>(f).GetFlowchart();
@@ -83,7 +83,7 @@ public static class Dialogs
     // The book's zone, only in the past: back to the title screen.
     public static Flowchart Past()
     {
-        var f = Assets.Line(Assets.Dialog("Past"), "Steven: It's the past!");
+        var f = Assets.Line(Assets.Dialog("Past"), "Steven: (Past, line 1)");
         return Cmd<ZoneChange>(f, "zoneName", "Title").GetFlowchart();
     }
 

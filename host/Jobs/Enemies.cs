@@ -11,7 +11,7 @@ public static class Enemies
     public static void Register()
     {
         Engine.RegisterScene("Zone_Enemies", Zone_Enemies);
-        Build.Register("Dialogs/BubbleTutorial", Assets.Line(Assets.Dialog("BubbleTutorial"), "Steven: Bubble the gem before it comes back!"));
+        Build.Register("Dialogs/BubbleTutorial", Assets.Line(Assets.Dialog("BubbleTutorial"), "Steven: (BubbleTutorial, line 1)"));
     }
 
 
