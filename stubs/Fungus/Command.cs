@@ -28,21 +28,12 @@ namespace Fungus
     [AttributeUsage(AttributeTargets.Class)]
     public class CommandInfoAttribute : Attribute
     {
-        public string Category { get; }
-        public string CommandName { get; }
-        public string HelpText { get; }
-
-        public CommandInfoAttribute(string category, string commandName, string helpText)
-        {
-            Category = category; CommandName = commandName; HelpText = helpText;
-        }
+        public CommandInfoAttribute(string category, string commandName, string helpText) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class VariablePropertyAttribute : Attribute
     {
-        public Type[] VariableTypes { get; }
-
-        public VariablePropertyAttribute(params Type[] variableTypes) { VariableTypes = variableTypes; }
+        public VariablePropertyAttribute(params Type[] variableTypes) { }
     }
 }

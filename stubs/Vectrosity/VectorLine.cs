@@ -10,8 +10,6 @@ namespace Vectrosity {
 	public class VectorLine {
 		public string name;
 		public List<Vector3> points3;
-		public float lineWidth;
-		public LineType lineType;
 		public Color color = Color.white;
 		public Joins joins;
 		public string endCap;
@@ -22,7 +20,7 @@ namespace Vectrosity {
 		public bool isAutoDrawing { get; private set; }
 
 		public VectorLine(string name, List<Vector3> points, float width, LineType lineType) {
-			this.name = name; points3 = points; lineWidth = width; this.lineType = lineType;
+			this.name = name; points3 = points;
 		}
 
 		public void Draw3D() { }

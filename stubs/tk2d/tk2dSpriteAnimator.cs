@@ -22,7 +22,6 @@ public class tk2dSpriteAnimator : MonoBehaviour {
 	// Without a clip set by the host, a blank one of the default length.
 	public tk2dSpriteAnimationClip DefaultClip {
 		get { if (defaultClip == null) defaultClip = new tk2dSpriteAnimationClip(); return defaultClip; }
-		set { defaultClip = value; }
 	}
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
 	public bool Playing { get { return playing; } }

@@ -1,14 +1,11 @@
-// Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite): hold colour, flip, sprite name, order and size; nothing is drawn.
+// Stand-in for 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite): hold colour, flip, order and size; nothing is drawn.
 using UnityEngine;
 
 public abstract class tk2dBaseSprite : MonoBehaviour {
 	public Color color { get; set; } = Color.white;
 	public bool FlipX { get; set; }
 	public int SortingOrder { get; set; }
-	// Stand-in's own read-back: the name last given to SetSprite.
-	public string SpriteName { get; private set; }
-
-	public bool SetSprite(string spriteName) { SpriteName = spriteName; return true; }
+	public bool SetSprite(string spriteName) { return true; }
 }
 
 public class tk2dSprite : tk2dBaseSprite { }

@@ -45,12 +45,6 @@ namespace UnityEngine
         public static void SetMouse(Vector3 screenPos, bool down) { fedMousePos = screenPos; fedMouse = down; }
         public static void SetKey(KeyCode key, bool down) { if (down) fedKeys.Add(key); else fedKeys.Remove(key); }
 
-        public static void Run(float seconds, float dt = 1f / 60f)
-        {
-            int n = (int)Math.Ceiling(seconds / dt - 1e-4);
-            for (int i = 0; i < n; i++) Step(dt);
-        }
-
         public static void Step(float dt)
         {
             Time.unscaledDeltaTime = dt;
@@ -96,9 +90,6 @@ namespace UnityEngine
             Broadcast("OnApplicationQuit", null);
             PlayerPrefs.Save();
         }
-
-        // Sends OnApplicationPause(paused), as when the app goes to the background and back.
-        public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 
         // Drops everything without OnDisable/OnDestroy (a fresh start, as after a restart of the program).
         public static void Reset()

@@ -39,8 +39,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        // The setters are the stand-in's own (the host sets the screen size); the engine's are read-only.
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
     }
 }

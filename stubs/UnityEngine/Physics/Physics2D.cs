@@ -116,9 +116,9 @@ namespace UnityEngine
             float R = a.r + b.r;
             if (Overlaps(a, b))
             {
-                // Starts inside: distance 0, normal against the direction.
+                // Starts inside: distance 0.
                 Vector2 p = b.r > 0f ? (((a.c - b.c).sqrMagnitude <= b.r * b.r) ? a.c : b.c + (a.c - b.c).normalized * b.r) : ClosestOnBox(a.c, b.c, b.h);
-                hit = new RaycastHit2D { collider = col, centroid = a.c, point = p, normal = -d, distance = 0f, fraction = 0f };
+                hit = new RaycastHit2D { collider = col, centroid = a.c, point = p, distance = 0f };
                 return true;
             }
             if (d.x == 0f && d.y == 0f) return false;
@@ -139,8 +139,7 @@ namespace UnityEngine
                 if (n.x == 0f && n.y == 0f) n = -d;
             }
             Vector2 point = b.r > 0f ? b.c + n * b.r : ClosestOnBox(cen - n * a.r, b.c, b.h);
-            float frac = float.IsInfinity(maxDist) || maxDist <= 0f ? 0f : t / maxDist;
-            hit = new RaycastHit2D { collider = col, centroid = cen, point = point, normal = n, distance = t, fraction = frac };
+            hit = new RaycastHit2D { collider = col, centroid = cen, point = point, distance = t };
             return true;
         }
 

@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         public Vector2 centroid { get; set; }
         public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
         public float distance { get; set; }
-        public float fraction { get; set; }
         public Collider2D collider { get; set; }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;

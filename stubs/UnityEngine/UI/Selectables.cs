@@ -10,11 +10,9 @@ namespace UnityEngine.UI
 
         public Transition transition { get; set; } = Transition.ColorTint;
 
-        bool isPointerDown;
+        public virtual void OnPointerDown(PointerEventData eventData) { }
 
-        public virtual void OnPointerDown(PointerEventData eventData) { isPointerDown = true; }
-
-        public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable
@@ -35,7 +33,6 @@ namespace UnityEngine.UI
                 }
                 return m_OnClick;
             }
-            set { m_OnClick = value; }
         }
     }
 }
