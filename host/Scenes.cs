@@ -332,7 +332,6 @@ public static class Scenes
         ui.palDesc = Build.Text("PalDesc", root, "");
         ui.palData = ScriptableObject.CreateInstance<PalsSpec>();
         ui.palData.name = "PalsSpec";
-        ui.palData.pals = new PalSpec[0];
         ui.palData.pals = Collectibles.Pals();
         var button = UiPrefab("PalButton", new Vector2(80, 80)).gameObject.AddComponent<PalsButtonUI>();
         button.icon = Build.Image("Icon", button.transform);
@@ -422,7 +421,7 @@ public static class Scenes
 
     // ---- shared pieces ----
 
-    static RectTransform Canvas(string name)
+    public static RectTransform Canvas(string name)
     {
         var go = Build.Root(name);
         go.AddComponent<RectTransform>();
@@ -430,7 +429,7 @@ public static class Scenes
         return (RectTransform)go.transform;
     }
 
-    static void LoadingUI(RectTransform c)
+    public static void LoadingUI(RectTransform c)
     {
         var ui = Build.Ui("LoadingUI", c).gameObject.AddComponent<LoadingUI>();
         ui.fadeImg = Build.Image("Fade", ui.transform);

@@ -102,7 +102,7 @@ public class CharacterTests : GemsZoneTest
         Enter();
         var steven = Get(C.Steven);
         steven.Hit(null, DamageType.Default, 8);
-        Object.Instantiate(CharactersZone.Heart(), steven.pos, Quaternion.identity);
+        Object.Instantiate(Enemies.Heart(4), steven.pos, Quaternion.identity);
         Commands.Wait(0.5f);
         Assert.Equal(8, steven.Health);
         new GameObject("Aura").AddComponent<HealAura>();

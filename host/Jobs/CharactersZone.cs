@@ -3,7 +3,6 @@
 // a lit fire torch and an unlit one; room (1,0): two enemies that drop hearts; room (3,0): a heal aura (it heals while its
 // room is active, so it is kept away from the enemies). Blank art, blank sounds.
 using Fungus;
-using Spine.Unity;
 using UnityEngine;
 
 public static class CharactersZone
@@ -47,49 +46,18 @@ public static class CharactersZone
     // An enemy that walks to Steven and hits him, poofs into a gem at zero health and can be bubbled.
     public static Enemy Enemy(string name, Transform parent, Vector2 pos)
     {
-        var go = Puzzles.Obj(name, parent, pos, "Enemy");
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
-        go.AddComponent<ZoneObject>();
-        Build.Child("Skeleton", go.transform).AddComponent<SkeletonAnimation>();
-        var e = go.AddComponent<Enemy>();
-        e.maxHealth = 3;
+        var e = Enemies.Setup<Enemy>(Puzzles.Obj(name, parent, pos), 3, true);
         e.range = 0.9f;
         e.hitWindup = 0.3f;
         e.hitDelay = 0.2f;
-        e.attackDelay = 1.5f;
-        e.damage = 1;
-        e.hitMask = Characters.Mask("Character");
         e.walkDelay = 0.3f;
-        e.spSecondary = new tk2dSprite[0];
-        e.movementPrefab = Characters.Movement(8f);
-        e.deathSnds = Build.Clips("EnemyDeath", 1);
-        e.hitSnds = Build.Clips("EnemyHit", 1);
-        e.bubblePrefab = Build.Prefab("Bubble").AddComponent<tk2dSprite>();
-        e.poofPrefab = Build.Prefab("Poof").AddComponent<SkeletonAnimation>();
         return e;
-    }
-
-    // A heart dropped by enemies (the zone's drop): Steven picks it up for 4 health.
-    public static Pickup Heart()
-    {
-        var go = Build.Prefab("Heart");
-        go.AddComponent<tk2dSprite>();
-        go.AddComponent<ZoneObject>();
-        var col = go.AddComponent<CircleCollider2D>();
-        col.radius = 0.3f;
-        col.isTrigger = true;
-        var p = go.AddComponent<Pickup>();
-        p.spSecondary = new tk2dSprite[0];
-        p.heal = 4;
-        p.expireTime = 10f;
-        return p;
     }
 
     public static void Zone_Gems()
     {
         var settings = Scenes.ZoneGrid(4, 1, 16f, 9f);
-        settings.zoneDrops = new[] { Heart().gameObject };
+        settings.zoneDrops = new[] { Enemies.Heart(4).gameObject };
         Scenes.Entrance("Default", new Vector2(3f, 4.5f));
         var r0 = settings.zone[0, 0].nodeFolder;
         var r1 = settings.zone[1, 0].nodeFolder;

@@ -39,7 +39,9 @@ public static class Dialogs
         Assets.Line(f, "Lion: (Talk, line 2)\nSteven: (Talk, line 3)");
         Cmd<MoveCamera>(f, "movePosition", new Vector2(8f, 4.5f), "moveDuration", 0.5f);
         Cmd<Flash>(f);
-        Cmd<CreateObject>(f, "prefab", Watermelon().gameObject, "createdObjectName", "Watermelon", "createPosObjectName", "Crate");
+        var melon = Enemies.Setup<Enemy>(Build.Prefab("Watermelon"), 1, false);
+        melon.hitWindup = melon.hitDelay = melon.attackDelay = melon.walkDelay = 0f;
+        Cmd<CreateObject>(f, "prefab", melon.gameObject, "createdObjectName", "Watermelon", "createPosObjectName", "Crate");
         Cmd<DestroyObject>(f, "objName", "Crate");
         return Assets.Line(f, "Steven: (Talk, line 4)");
     }
@@ -85,28 +87,6 @@ public static class Dialogs
     {
         var f = Assets.Line(Assets.Dialog("Past"), "Steven: (Past, line 1)");
         return Cmd<ZoneChange>(f, "zoneName", "Title").GetFlowchart();
-    }
-
-    // A small enemy for CreateObject (spawned by the dialog manager when the dialog ends).
-    public static Enemy Watermelon()
-    {
-        var go = Build.Prefab("Watermelon");
-        go.layer = LayerMask.NameToLayer("Enemy");
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
-        go.AddComponent<ZoneObject>();
-        Build.Child("Skeleton", go.transform).AddComponent<SkeletonAnimation>();
-        var e = go.AddComponent<Enemy>();
-        e.maxHealth = 1;
-        e.range = 1f;
-        e.damage = 1;
-        e.hitMask = Characters.Mask("Character");
-        e.movementPrefab = Characters.Movement(8f);
-        e.spSecondary = new tk2dSprite[0];
-        e.deathSnds = Build.Clips("WatermelonDeath", 1);
-        e.hitSnds = Build.Clips("WatermelonHit", 1);
-        e.poofPrefab = Build.Prefab("WatermelonPoof").AddComponent<SkeletonAnimation>();
-        return e;
     }
 
     // The tutorial hint: a line drawn along the shape's points (here the Illusion triangle) again and again.
@@ -178,15 +158,10 @@ public static class Dialogs
     public static void DialogTest()
     {
         Build.MainCamera();
-        var canvas = Build.Root("DialogTestCanvas");
-        canvas.AddComponent<RectTransform>();
-        canvas.AddComponent<Canvas>();
-        var ui = canvas.AddComponent<DialogTestUI>();
-        Build.Button("BackButton", canvas.transform, ui.BackToTitle, "Menu.Back");
-        var loading = Build.Ui("LoadingUI", canvas.transform).gameObject.AddComponent<LoadingUI>();
-        loading.fadeImg = Build.Image("Fade", loading.transform);
-        loading.loadingImg = Build.Image("Loading", loading.transform);
-        loading.loadingImg.enabled = false;
+        var canvas = Scenes.Canvas("DialogTestCanvas");
+        var ui = canvas.gameObject.AddComponent<DialogTestUI>();
+        Build.Button("BackButton", canvas, ui.BackToTitle, "Menu.Back");
+        Scenes.LoadingUI(canvas);
         Build.Finish();
     }
 }

@@ -18,7 +18,7 @@ public static class Enemies
     public static void Zone_Enemies()
     {
         var settings = Scenes.ZoneGrid(5, 1, 16f, 9f);
-        settings.zoneDrops = new[] { Heart().gameObject };
+        settings.zoneDrops = new[] { Heart(2).gameObject };
         Scenes.Entrance("Default", new Vector2(2f, 4.5f));
         Scenes.Entrance("Spawner", new Vector2(34f, 4.5f));
         Scenes.Entrance("Mixed", new Vector2(66f, 4.5f));
@@ -174,8 +174,8 @@ public static class Enemies
         return e;
     }
 
-    // A zone drop: a heart that heals Steven on touch.
-    static Pickup Heart()
+    // A zone drop: a heart that heals Steven by heal on touch.
+    public static Pickup Heart(int heal)
     {
         var go = Build.Prefab("Heart");
         var c = go.AddComponent<CircleCollider2D>();
@@ -183,7 +183,7 @@ public static class Enemies
         c.isTrigger = true;
         Build.Sprite2D<tk2dSprite>("Sprite", go.transform);
         var p = go.AddComponent<Pickup>();
-        p.heal = 2;
+        p.heal = heal;
         p.expireTime = 8f;
         p.spSecondary = new tk2dSprite[0];
         return p;
