@@ -282,7 +282,9 @@ public class SoundManager : MonoBehaviour {
 	Tween lowPassTween;
 	public void LowPassOn() {
 		// A zone load's DOTween.KillAll also kills this kept tween, so it is made again when gone.
-		if (!lowPassTween.IsActive ()) Start ();
+		if (!lowPassTween.IsActive ()) {
+			Start ();
+		}
 		lowPassTween.PlayForward ();
 	}
 

@@ -304,7 +304,9 @@ public class ZoneManager : MonoBehaviour {
 	}
 
 	void ChangeNode(int nodeX, int nodeY) {
-		if (OnNodeChange != null) OnNodeChange (CurrentNode, NodeChange.Exit);
+		if (OnNodeChange != null) {
+			OnNodeChange (CurrentNode, NodeChange.Exit);
+		}
 		// A merged cell resolves to its merge parent, which holds the combined room.
 		Node nodeCheck = zone [nodeX, nodeY];
 		if (nodeCheck.Merged) {
