@@ -123,10 +123,12 @@ public class BookTests : GameTest
         Assert.Equal(new[] { false, false, false, false }, lit());
     }
 
+    // The hourglass takes the clock to the past and back. A glyph counts from any corner and in either direction, but only
+    // closed: the hourglass, and the star drawn mirrored.
     [Fact]
     public void TimeTakesTheClockToThePastAndBack()
     {
-        Enter(GestureShape.Time);
+        Enter(GestureShape.Time, GestureShape.Navigation);
         WalkRight();
         WalkRight();
         var clock = Object.FindObjectOfType<BookTimeTarget>();
@@ -135,6 +137,8 @@ public class BookTests : GameTest
         clock.OnTime += p => told = p;
         Assert.False(pastDialog.enabled);
         OpenBook();
+        Stroke(38, 6, 42, 6, 38, 3, 42, 3, 39.5f, 5);
+        Assert.False(clock.past);
         Stroke(38, 6, 42, 6, 38, 3, 42, 3, 38, 6);
         Assert.True(clock.past);
         Assert.True(told);
@@ -144,28 +148,13 @@ public class BookTests : GameTest
         Assert.Equal(0f, clock.presentSprite.color.a);
         Assert.Equal(1f, clock.pastSprite.color.a);
         OpenBook();
-        Stroke(38, 6, 42, 6, 38, 3, 42, 3, 38, 6);
+        Stroke(42, 6, 38, 6, 42, 3, 38, 3, 42, 6);
         Assert.False(clock.past);
         Assert.False(pastDialog.enabled);
-    }
-
-    // A glyph counts from any corner and in either direction, but only closed: the hourglass, and the star drawn mirrored.
-    [Fact]
-    public void GlyphsAreRecognisedFromAnyCornerEitherWayButOnlyClosed()
-    {
-        Enter(GestureShape.Time, GestureShape.Navigation);
-        WalkRight();
-        WalkRight();
-        var clock = Object.FindObjectOfType<BookTimeTarget>();
-        OpenBook();
-        Stroke(38, 6, 42, 6, 38, 3, 42, 3, 39.5f, 5);
-        Assert.False(clock.past);
-        Stroke(42, 6, 38, 6, 42, 3, 38, 3, 42, 6);
-        Assert.True(clock.past);
         Stroke(38, 3, 42, 3, 38, 6, 42, 6, 38, 3);
-        Assert.False(clock.past);
-        Stroke(42, 3, 38, 3, 42, 6, 38, 6, 42, 3);
         Assert.True(clock.past);
+        Stroke(42, 3, 38, 3, 42, 6, 38, 6, 42, 3);
+        Assert.False(clock.past);
         Stroke(40, 2, 38, 8, 36, 2, 41, 6, 35, 6, 40, 2);
         Assert.Equal(GM.GameState.QuickTravel, GM.state);
     }
