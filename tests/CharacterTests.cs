@@ -43,15 +43,6 @@ public abstract class GemsZoneTest : GameTest
 public class CharacterTests : GemsZoneTest
 {
     [Fact]
-    public void ShieldLineHitsEnemyAndConnieSlashesIt()
-    {
-        Enter();
-        var enemy = AddEnemy("Enemy", 7f, 4.5f);
-        Stroke(3.5f, 4.5f, 5.5f, 4.5f);
-        Assert.True(RunUntil(() => enemy.Health == 1, 2f), "health " + enemy.Health);
-    }
-
-    [Fact]
     public void TapOnLeverWalksStevenIntoRangeAndPullsIt()
     {
         Enter();
@@ -63,7 +54,8 @@ public class CharacterTests : GemsZoneTest
         Assert.InRange(Vector3.Distance(Get(C.Steven).pos, new Vector3(3f, 7.1f)), 0f, 0.8f);
     }
 
-    // Issue 14.7: when the first entity the shield hits is an enemy, a farther enemy must not become Connie's target.
+    // The shield line hits the enemy and Connie slashes it. Issue 14.7: when the first entity the shield hits is an enemy, a
+    // farther enemy must not become Connie's target.
     [Fact]
     public void ConnieSlashesTheCloserOfTwoEnemies()
     {
@@ -76,6 +68,7 @@ public class CharacterTests : GemsZoneTest
         var target = typeof(ConnieSlash).GetField("lastTarget", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         Assert.True(RunUntil(() => target.GetValue(slash) != null, 1f));
         Assert.Same(near, target.GetValue(slash));
+        Assert.True(RunUntil(() => near.Health == 1, 2f), "health " + near.Health);
     }
 
     // Issue 14.1: hits lower Steven's health and stun him; at zero he dies and the zone reloads at full health.
