@@ -43,10 +43,19 @@ public class GemTests : GemsZoneTest
         Assert.True(RunUntil(() => gear.activated, 3f));
     }
 
+    // A plain spear (the lit torch put out) leaves the unlit torch unlit; imbued by the lit torch, it lights it.
     [Fact]
     public void TwoFingerPullBackFiresSpearThatLitTorchImbues()
     {
         Enter(C.Pearl);
+        var fire = GameObject.Find("Torch_Lit").GetComponent<Activateable>();
+        System.Func<bool> throwing = () => System.Text.RegularExpressions.Regex.IsMatch(Commands.State(), "Pearl .* state Skill");
+        fire.Activate(false);
+        Commands.Stroke2(new[] { new Vector2(8f, 5f), new Vector2(6f, 5f) }, new[] { new Vector2(8f, 4f), new Vector2(6f, 4f) });
+        Assert.True(throwing());
+        Assert.True(RunUntil(() => !throwing(), 3f));
+        Assert.False(Saved("State_Gems_Torch"));
+        fire.Activate(true);
         Commands.Stroke2(new[] { new Vector2(8f, 5f), new Vector2(6f, 5f) }, new[] { new Vector2(8f, 4f), new Vector2(6f, 4f) });
         Assert.True(RunUntil(() => Saved("State_Gems_Torch"), 3f));
     }

@@ -164,31 +164,6 @@ public class PuzzleTests : GameTest
     }
 
     [Fact]
-    public void LitTorchImbuesASpearThatLightsTheUnlitTorch()
-    {
-        Enter();
-        var spear = new GameObject("TestSpear");
-        Build.Child("Skeleton", spear.transform).AddComponent<Spine.Unity.SkeletonAnimation>();
-        spear.AddComponent<Rigidbody2D>();
-        var col = spear.AddComponent<CircleCollider2D>();
-        col.radius = 0.2f;
-        col.isTrigger = true;
-        var p = spear.AddComponent<PearlSpearProjectile>();
-        p.Launch(new Vector2(8f, 7f), Vector3.right, (c, e) => { });
-        Commands.Wait(0.1f);
-        Assert.False(Get<Torch>("Torch_Unlit").lit);  // a plain spear does nothing
-        p.transform.position = new Vector2(6f, 7f);
-        Commands.Wait(0.1f);
-        Assert.Equal(DamageType.Fire, p.element);
-        p.transform.position = new Vector2(8f, 7f);
-        Commands.Wait(0.1f);
-        Assert.True(Get<Torch>("Torch_Unlit").lit);
-        Assert.False(Get<Door>("Door_Fire").col.enabled);
-        Reload();
-        Assert.True(Get<Torch>("Torch_Unlit").lit);
-    }
-
-    [Fact]
     public void PadsGearsKeysAndRoomsDriveTheirTargetsWhileOn()
     {
         Enter();
