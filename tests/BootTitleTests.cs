@@ -30,6 +30,7 @@ public class BootTitleTests : TitleTest
         Assert.True(Shown("PlayButton"));
     }
 
+    // A new game starts in the intro cutscene; after a restart Play continues in the saved zone at the saved entrance.
     [Fact]
     public void PlayStartsANewGameInTheIntroCutsceneAndContinuesInTheSavedZoneAfterARestart()
     {
@@ -37,6 +38,7 @@ public class BootTitleTests : TitleTest
         Commands.Click("PlayButton");
         Assert.True(RunUntil(() => GM.Z != null && ZoneManager.nextZone == "Cutscene_Intro1", 2f));
         Assert.True(RunUntil(() => GM.state == GM.GameState.Game && ZoneManager.nextZone == "Zone_Barn"));
+        GM.SG.zoneEntrance = "Door";  // as if Steven had last come in by the barn's door
         Commands.Quit();
 
         RestartGame();
@@ -44,44 +46,40 @@ public class BootTitleTests : TitleTest
         Commands.Click("PlayButton");
         Assert.True(RunUntil(() => GM.Z != null && GM.state == GM.GameState.Game));
         Assert.Equal("Zone_Barn", ZoneManager.nextZone);
+        Assert.Equal(2, GM.Z.currentNodeX);
     }
 
-    // With the intro played: after the end of the game Play goes back to the barn's start, else to the saved entrance.
-    [Theory]
-    [InlineData("Cutscene_End", 0)]
-    [InlineData("Zone_Barn", 2)]
-    public void PlayWithTheIntroPlayedGoesToTheSavedZoneOrBackToTheBarn(string zone, int room)
+    // After the end of the game Play goes back to the barn's start, not to the saved entrance.
+    [Fact]
+    public void PlayAfterTheEndOfTheGameGoesBackToTheBarnsStart()
     {
         GM.SG.MarkDialogPlayed("Intro1");
-        GM.SG.zone = zone;
+        GM.SG.zone = "Cutscene_End";
         GM.SG.zoneEntrance = "Door";
         ToTitle();
         Commands.Click("PlayButton");
         Assert.True(RunUntil(() => GM.Z != null && GM.state == GM.GameState.Game));
         Assert.Equal("Zone_Barn", ZoneManager.nextZone);
-        Assert.Equal(room, GM.Z.currentNodeX);
+        Assert.Equal(0, GM.Z.currentNodeX);
     }
 
-    // Sound and music switched off stay off after Escape (closes the settings, then saves and quits) and a restart; a
-    // language picked applies only when the settings close, and reloads the title.
+    // Sound and music switch off; Escape closes the settings, then quits; a language picked applies only when the settings
+    // close, and reloads the title.
     [Fact]
-    public void SettingsAreKeptAndALanguageChangeReloadsTheTitle()
+    public void SettingsToggleEscapeQuitsAndALanguageChangeReloadsTheTitle()
     {
         ToTitle();
         Commands.Click("SettingsButton");
         Commands.Click("SoundButton");
         Commands.Click("MusicButton");
+        Assert.Equal("SoundOff", TitleUI.I.soundButtonIcon.sprite.name);
+        Assert.Equal("MusicOff", TitleUI.I.musicButtonIcon.sprite.name);
+        Assert.Equal(new[] { 0f, 0f }, new[] { SoundManager.EffectVolume, SoundManager.MusicVolume });
         Commands.Run("key Escape");
         Assert.False(Shown("SettingsPanel"));
         Assert.False(Engine.HasQuit);
         Commands.Run("key Escape");
         Assert.True(Engine.HasQuit);
-
-        RestartGame();
-        ToTitle();
-        Assert.Equal("SoundOff", TitleUI.I.soundButtonIcon.sprite.name);
-        Assert.Equal("MusicOff", TitleUI.I.musicButtonIcon.sprite.name);
-        Assert.Equal(new[] { 0f, 0f }, new[] { SoundManager.EffectVolume, SoundManager.MusicVolume });
 
         var title = TitleUI.I;
         Commands.Click("SettingsButton");

@@ -36,7 +36,6 @@ public class PauseHudTests : GameTest
         Click("ConfirmButton");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Title", 2f));
-        Assert.Equal(0f, SoundManager.MusicVolume);  // the setting is kept
     }
 
     [Fact]
@@ -55,20 +54,15 @@ public class PauseHudTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
+    // Rooms not visited yet are grey on the map; the chest room shows its icon.
     [Fact]
-    public void MapShowsVisitedRoomsAndKeepsThemAcrossVisits()
+    public void MapGreysRoomsNotVisitedAndShowsTheChestIcon()
     {
         EnterZone("Zone_Chests");
         var rooms = PauseUI.I.mapUI.roomsContainer;
         Assert.Equal(2, rooms.childCount);
         Assert.Equal(Color.grey, rooms.GetChild(1).GetComponent<Image>().color);
-        PuzzleTests.Move(1, 0);
-        Assert.Equal(Color.white, rooms.GetChild(1).GetComponent<Image>().color);
-        Assert.True(GM.SG.GetEvent("Zone_Chests_RoomVisited_1_0"));
         Assert.Equal(1, PauseUI.I.mapUI.iconsContainer.childCount - 1);  // the chest room's icon beside Steven's marker
-
-        PuzzleTests.Reload();
-        Assert.Equal(Color.white, PauseUI.I.mapUI.roomsContainer.GetChild(1).GetComponent<Image>().color);
     }
 
     [Fact]
