@@ -37,12 +37,18 @@ public class EnemyTests : GameTest
         // The walker led by PathingAILerp has gone around the wall to its target too.
         Assert.True(Vector3.Distance(GameObject.Find("Walker").transform.position, GameObject.Find("WalkerTarget").transform.position) < 0.1f);
 
+        // Bubbled, the gem waits past its revive time; collected, the enemy's sound sources leave SoundManager's loop list.
+        var loops = (List<AudioSource>)typeof(SoundManager).GetField("effectLoopSrcs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GM.S);
+        var sources = e.GetComponents<AudioSource>();
         e.Hit(Steven, DamageType.Default, 2);
         Assert.Equal(Enemy.States.Poofed, State(e));
         Assert.True(GM.Z.InCombat);
         e.Bubble();
+        Commands.Wait(7f);
+        Assert.Equal(Enemy.States.Poofed, State(e));
         e.BubbleTap();
         Assert.True(RunUntil(() => e == null, 2f));
+        Assert.DoesNotContain(loops, s => sources.Contains(s));
         Assert.False(GM.Z.InCombat);
         Assert.True(RunUntil(() => clear.activated, 2f));
     }
@@ -74,7 +80,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void UnbubbledGemRevivesAtFullHealthAndBubbledOneLeavesNoSoundSource()
+    public void UnbubbledGemRevivesAtFullHealth()
     {
         EnterZone("Zone_Enemies");
         var e = Find<Enemy>("Enemy");
@@ -88,17 +94,6 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => State(e) != Enemy.States.Poofed, 1f));
         Assert.Equal(e.maxHealth, e.Health);
         Assert.Equal(LayerMask.NameToLayer("Enemy"), e.gameObject.layer);
-
-        // Bubbled, the gem waits past its revive time; collected, the enemy's sound sources leave SoundManager's loop list.
-        var loops = (List<AudioSource>)typeof(SoundManager).GetField("effectLoopSrcs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GM.S);
-        var sources = e.GetComponents<AudioSource>();
-        e.Hit(Steven, DamageType.Default, 5);
-        e.Bubble();
-        Commands.Wait(7f);
-        Assert.Equal(Enemy.States.Poofed, State(e));
-        e.BubbleTap();
-        Assert.True(RunUntil(() => e == null, 2f));
-        Assert.DoesNotContain(loops, s => sources.Contains(s));
     }
 
     [Fact]
