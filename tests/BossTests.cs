@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,11 +16,6 @@ public class BossTests : GameTest
     static void AssertBeaten(string name)
     {
         Assert.True(RunUntil(() => GM.SG.GetEvent("Boss_" + name), 5f), "end dialog of " + name);
-    }
-
-    static object Private(object o, string field)
-    {
-        return o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
     }
 
     // A bomb of the player's set off against the boss, as a thrown bomb lands on it.
