@@ -132,7 +132,7 @@ public class BossTests : GameTest
         var r = Boss<Boss_RubyFusion>("Ruby");
         Assert.True(RunUntil(() => EnemyTests.State(r) == Enemy.States.Idle, 20f), "never rested");
         BombAt(Object.FindObjectOfType<Bomb>(), r);
-        var entry = ((Spine.Unity.SkeletonAnimation)Private(r, "skAnim")).state.GetCurrent(0);
+        var entry = r.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().state.GetCurrent(0);
         Assert.Equal("Fuse", entry.Animation.Name);
         Assert.True(entry.Reverse);
     }
