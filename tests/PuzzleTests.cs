@@ -227,16 +227,17 @@ public class PuzzleTests : GameTest
     [Fact]
     public void PulledPillarBridgesThePitForGood()
     {
+        GM.SG.UnlockCharacter(CharacterManager.Characters.Amethyst);
         Enter("East");
         var pit = GameObject.Find("Pit").GetComponent<Collider2D>();
-        var top = Get<Pullable>("PillarTop");
-        Steven.transform.position = new Vector2(18f, 6f);
-        top.Pull(Steven, false);  // from the side away from the pit: stays
-        Commands.Wait(1.5f);
+        var amethyst = GM.C.Get(CharacterManager.Characters.Amethyst).transform;
+        amethyst.position = new Vector2(18f, 6f);
+        Commands.Run("stroke 18 6 20 7 18 6.1");  // Amethyst's whip from the side away from the pit: it stays
+        Commands.Wait(2.5f);
         Assert.True(pit.enabled);
-        Steven.transform.position = new Vector2(23f, 4f);
-        top.Pull(Steven, false);
-        Commands.Wait(1.5f);
+        amethyst.position = new Vector2(23f, 4f);
+        Commands.Run("stroke 23 4 20 7 23 4.1");
+        Commands.Wait(2.5f);
         Assert.False(pit.enabled);
         Reload();
         Assert.False(GameObject.Find("Pit").GetComponent<Collider2D>().enabled);

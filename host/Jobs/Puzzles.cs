@@ -184,7 +184,9 @@ public static class Puzzles
         var topSprite = top.AddComponent<tk2dSprite>();
         top.AddComponent<Renderer>();
         top.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
-        top.AddComponent<Pullable>().saveStateEvent = "State_PZ_Pillar";
+        var pull = top.AddComponent<Pullable>();
+        pull.saveStateEvent = "State_PZ_Pillar";
+        pull.pullPoint = top.transform;
         var pillar = pillarGo.AddComponent<Pillar>();
         pillar.spSecondary = new tk2dSprite[0];
         pillar.topSprite = topSprite;
