@@ -103,6 +103,7 @@ public class PuzzleTests : GameTest
         var platform = Get<Platform>("Platform_Plate");
         var block = GameObject.Find("Block").transform;
         Assert.True(platform.col.enabled);
+        Assert.Equal(new Vector2(2f, 0.5f), (Vector2)platform.col.bounds.center);
         block.position = new Vector2(2f, 2f);
         Commands.Wait(0.2f);
         Assert.True(Get<PressurePlate>("PressurePlate").On);

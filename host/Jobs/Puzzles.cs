@@ -42,7 +42,9 @@ public static class Puzzles
 
     static Platform Platform(string name, Transform parent, Vector2 pos, Activateable trigger, bool startUp)
     {
-        var p = Ent<Platform>(name, parent, pos, "Obstacle", new Vector2(1.5f, 1.5f));
+        var go = Obj(name, parent, pos, "Obstacle");
+        Build.Sprite2D<tk2dSprite>("Sprite", go.transform);  // what lowers (spTransform); the collider stays
+        var p = Entity<Platform>(go, new Vector2(1.5f, 1.5f));
         p.trigger = trigger;
         p.startUp = startUp;
         p.toggleSnd = Build.Clip("PlatformToggle");
@@ -225,10 +227,11 @@ public static class Puzzles
         Build.Finish();
     }
 
-    // Adds the entity T to an object that may already hold its Activateable, with a sprite and a box collider.
+    // Adds the entity T to an object that may already hold its Activateable, with a sprite (unless it has one below it) and
+    // a box collider.
     public static T Entity<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
     {
-        go.AddComponent<tk2dSprite>();
+        if (go.GetComponentsInChildren<tk2dSprite>(true).Length == 0) go.AddComponent<tk2dSprite>();
         go.AddComponent<Renderer>();
         go.AddComponent<ZoneObject>();
         var box = go.AddComponent<BoxCollider2D>();
