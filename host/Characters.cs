@@ -223,6 +223,7 @@ public static class Characters
     {
         var p = Gem<Pearl>("Pearl", CharacterManager.Characters.Pearl);
         var spearGo = Build.Prefab("Spear");
+        spearGo.layer = LayerMask.NameToLayer("CharacterHit");  // what a character throws: it passes the characters
         Build.Child("Skeleton", spearGo.transform).AddComponent<SkeletonAnimation>();
         var spearCol = spearGo.AddComponent<CircleCollider2D>();
         spearCol.radius = 0.3f;

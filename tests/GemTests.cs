@@ -59,4 +59,17 @@ public class GemTests : GemsZoneTest
         AddEnemy("B", 10f, 6f).Spawn();
         Assert.True(RunUntil(() => System.Text.RegularExpressions.Regex.IsMatch(Commands.State(), "Garnet .* state Attack"), 3f));
     }
+
+    // Pearl's spear thrown through Steven, then down through herself, hurts neither.
+    [Fact]
+    public void SpearPassesThroughTheCharacters()
+    {
+        Enter(C.Pearl);
+        Commands.Stroke2(new[] { new Vector2(6f, 5f), new Vector2(8f, 5f) }, new[] { new Vector2(6f, 4f), new Vector2(8f, 4f) });
+        Commands.Wait(2f);
+        Commands.Stroke2(new[] { new Vector2(4f, 2f), new Vector2(4f, 4f) }, new[] { new Vector2(5f, 2f), new Vector2(5f, 4f) });
+        Commands.Wait(2f);
+        Assert.Equal(12, Get(C.Steven).Health);
+        Assert.Equal(8, Get(C.Pearl).Health);
+    }
 }

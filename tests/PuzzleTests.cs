@@ -169,6 +169,7 @@ public class PuzzleTests : GameTest
     {
         Enter();
         var spear = new GameObject("TestSpear");
+        spear.layer = LayerMask.NameToLayer("CharacterHit");
         Build.Child("Skeleton", spear.transform).AddComponent<Spine.Unity.SkeletonAnimation>();
         spear.AddComponent<Rigidbody2D>();
         var col = spear.AddComponent<CircleCollider2D>();

@@ -93,7 +93,7 @@ public static class Bosses
         go.AddComponent<ZoneObject>();
         var el = go.AddComponent<ActivateableElemental>();
         el.activateElement = DamageType.Fire;
-        el.spearMask = Characters.Mask("Default");
+        el.spearMask = Characters.Mask("CharacterHit");
         var hit = Build.Child("HitCollider", go.transform);
         var c = hit.AddComponent<CircleCollider2D>();
         c.radius = 0.5f;

@@ -258,7 +258,7 @@ public static class Puzzles
         var go = Obj(name, parent, pos, layer);
         var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
         el.activateElement = DamageType.Fire;
-        el.spearMask = Characters.Mask("Default");
+        el.spearMask = Characters.Mask("CharacterHit");
         var hc = Build.Child("HitCollider", go.transform);
         var hcCol = hc.AddComponent<CircleCollider2D>();
         hcCol.radius = 0.5f;
