@@ -58,6 +58,7 @@ public static class Scenes
         Build.MainCamera();
         var c = Canvas("TitleUI");
         var ui = c.gameObject.AddComponent<TitleUI>();
+        c.gameObject.AddComponent<LocalizeTextFont>();  // after TitleUI, whose Start reads the language button's own font first
 
         // The legal pages: a web view modal on its own canvas (shown by enabling the canvas) and the web panel.
         var modal = Canvas("WebViewModal");
@@ -174,6 +175,7 @@ public static class Scenes
         dialogs.AddComponent<LoadDialogCharacters>().characters = new[] { "Steven", "Connie" };
 
         var c = Canvas("ZoneCanvas");
+        c.gameObject.AddComponent<LocalizeTextFont>();
         follow.flashImage = Build.Image("Flash", c);
         follow.flashImage.color = Color.clear;
         ZoneUI(c);

@@ -96,4 +96,20 @@ public class LocalizationTests : TitleTest
         }
         Assert.DoesNotContain("Missing Key", log.ToString());
     }
+
+    // In Russian the localized font reaches every text of the title and the zone, hidden ones too; switched to English,
+    // the language button gets its own font back.
+    [Fact]
+    public void LocalizedFontReachesEveryTextOfTheTitleAndTheZone()
+    {
+        GM.L.Language = "RU";
+        ToTitle();
+        Assert.All(GameObject.Find("TitleUI").GetComponentsInChildren<TextMeshProUGUI>(true), t => Assert.Equal(RuFont, t.font.name));
+        Commands.Click("SettingsButton");
+        Commands.Click("LanguageButton");
+        Assert.Equal("English", LanguageText.text);
+        Assert.Equal("Default SDF", LanguageText.font.name);
+        EnterZone("Zone_Barn");
+        Assert.All(GameObject.Find("ZoneCanvas").GetComponentsInChildren<TextMeshProUGUI>(true), t => Assert.Equal(RuFont, t.font.name));
+    }
 }
