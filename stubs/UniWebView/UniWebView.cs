@@ -19,8 +19,6 @@ public class UniWebView : MonoBehaviour {
 	// Stand-in's own read-back of what the view was asked.
 	public string Html { get; private set; }
 	public bool Shown { get; private set; }
-	public bool ToolbarShown { get; private set; }
-	public List<string> EvaluatedJavaScript { get; } = new List<string>();
 
 	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 	readonly ConcurrentQueue<(int load, int status, string message)> finished = new ConcurrentQueue<(int, int, string)>();
@@ -62,9 +60,9 @@ public class UniWebView : MonoBehaviour {
 		Shown = false; return true;
 	}
 
-	public void SetShowToolbar(bool show, bool animated = false, bool onTop = true, bool adjustInset = false) { ToolbarShown = show; }
+	public void SetShowToolbar(bool show, bool animated = false, bool onTop = true, bool adjustInset = false) { }
 
-	public void EvaluateJavaScript(string jsString, Action<string> completionHandler = null) { EvaluatedJavaScript.Add(jsString); }
+	public void EvaluateJavaScript(string jsString, Action<string> completionHandler = null) { }
 
 	void Update() {
 		while (finished.TryDequeue(out var f)) {
