@@ -1,9 +1,6 @@
 // Stand-in for UniWebView (a native browser view): records what it was asked to show; a load reports OnPageFinished with a status code on the engine's main loop.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading.Tasks;
 using UnityEngine;
 
 public enum UniWebViewTransitionEdge { None }
@@ -20,29 +17,16 @@ public class UniWebView : MonoBehaviour {
 	public string Html { get; private set; }
 	public bool Shown { get; private set; }
 
-	static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
-	readonly ConcurrentQueue<(int load, int status, string message)> finished = new ConcurrentQueue<(int, int, string)>();
+	readonly Queue<(int load, int status, string message)> finished = new Queue<(int, int, string)>();
 	int loadId;
 
-	// A page the host serves (Engine.WebPages, as the WWW stand-in reads) loads with 200; any other URL is fetched off the
-	// main loop, status -1 with the error when it can't be reached.
+	// A page the host serves (Engine.WebPages, as the WWW stand-in reads) loads with 200; any other URL can't be reached
+	// (status -1): nothing goes to the network.
 	public void Load(string url, bool skipEncoding = false) {
-		Url = url; Html = null;
-		int id = ++loadId;
-		var queue = finished;
 		string page;
-		if (Application.internetReachability != NetworkReachability.NotReachable && Engine.WebPages.TryGetValue(url, out page)) {
-			Html = page;
-			queue.Enqueue((id, 200, url));
-			return;
-		}
-		Task.Run(async () => {
-			try {
-				using (var response = await http.GetAsync(url)) queue.Enqueue((id, (int)response.StatusCode, url));
-			} catch (Exception e) {
-				queue.Enqueue((id, -1, e.Message));
-			}
-		});
+		bool served = Engine.Serves(url, out page);
+		Url = url; Html = page;
+		finished.Enqueue((++loadId, served ? 200 : -1, served ? url : "Cannot resolve destination host"));
 	}
 
 	public void LoadHTMLString(string htmlString, string baseUrl, bool skipEncoding = false) {

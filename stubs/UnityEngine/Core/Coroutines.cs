@@ -67,7 +67,7 @@ namespace UnityEngine
         public WWW(string url)
         {
             string page;
-            if (Engine.InternetReachability != NetworkReachability.NotReachable && Engine.WebPages.TryGetValue(url, out page)) text = page;
+            if (Engine.Serves(url, out page)) text = page;
             else { text = ""; error = "Cannot resolve destination host"; }
         }
         public override bool keepWaiting { get { return false; } }

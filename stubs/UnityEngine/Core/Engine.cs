@@ -16,6 +16,13 @@ namespace UnityEngine
         public static SystemLanguage SystemLanguage = SystemLanguage.English;
         public static NetworkReachability InternetReachability = NetworkReachability.NotReachable;
         public static readonly Dictionary<string, string> WebPages = new Dictionary<string, string>();  // url -> page text served to WWW
+        // The page served at url (or at url without its #fragment, which a server never sees) while the network is on.
+        public static bool Serves(string url, out string page)
+        {
+            page = null;
+            return InternetReachability != NetworkReachability.NotReachable
+                && (WebPages.TryGetValue(url, out page) || WebPages.TryGetValue(url.Split('#')[0], out page));
+        }
         public static bool HasQuit { get; private set; }
 
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
