@@ -84,30 +84,6 @@ public static class Bosses
         return b;
     }
 
-    // A torch that lights passing spears with fire (an elemental activateable, lit); on go, a scene object or a prefab. On
-    // layer "Torch": the book finds it (a Sequence target), while spears and throws pass over it.
-    static Torch Torch(GameObject go, bool lit)
-    {
-        go.layer = LayerMask.NameToLayer("Torch");
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
-        go.AddComponent<ZoneObject>();
-        var el = go.AddComponent<ActivateableElemental>();
-        el.activateElement = DamageType.Fire;
-        el.spearMask = Characters.Mask("CharacterHit");
-        var hit = Build.Child("HitCollider", go.transform);
-        var c = hit.AddComponent<CircleCollider2D>();
-        c.radius = 0.5f;
-        c.isTrigger = true;
-        el.hitCollider = hit.AddComponent<HitCollider>();
-        var t = go.AddComponent<Torch>();
-        t.lit = lit;
-        t.spSecondary = new tk2dSprite[0];
-        t.fireSprite = Build.Child("Fire", go.transform).AddComponent<SkeletonAnimation>();
-        t.glowEffect = go.AddComponent<ParticleSystem>();
-        t.litSnd = Build.Clip("TorchLit");
-        return t;
-    }
-
     // ---- Fable: steal phase (pull the book back), bomb phase (a bomb of its own drops), duplicate phase (fire) ----
 
     public static void Fable()
@@ -139,7 +115,9 @@ public static class Bosses
         var dup = Enemies.Setup<Boss_Fable_Duplicate>(Build.Prefab("FableDuplicate"), 1, false, 0.6f);
         dup.illusionAnim = Build.Child("Illusion", dup.transform).AddComponent<SkeletonAnimation>();
         f.duplicatePrefab = dup;
-        f.torchPrefab = Torch(Build.Prefab("FableTorch"), true);
+        var torch = Build.Prefab("FableTorch");
+        torch.layer = LayerMask.NameToLayer("Torch");  // the book finds it (a Sequence target), while spears and throws pass over it
+        f.torchPrefab = Puzzles.ElementalTorch(torch, true);
         var proj = Build.Prefab("FableProjectile");
         proj.AddComponent<Rigidbody2D>();
         var pc = proj.AddComponent<CircleCollider2D>();
@@ -224,8 +202,7 @@ public static class Bosses
             Enemies.Skeleton(pillar.transform);
             mgr.pillars[i] = pillar.AddComponent<Boss_Moth_Pillar>();
             if (i > 0) {
-                var torch = Torch(Build.Child("Torch" + (i - 1), room), false);
-                torch.transform.position = at[i] + Vector2.down;
+                var torch = Puzzles.ElementalTorch("Torch" + (i - 1), room, at[i] + Vector2.down, false, null, "Torch");
                 torch.gameObject.AddComponent<BookSequenceTarget>();
                 mgr.torches[i - 1] = torch.GetComponent<ActivateableElemental>();
             }

@@ -253,9 +253,16 @@ public static class Puzzles
         return t;
     }
 
+    // A torch that a fire spear lights (an elemental activateable, saved under saveEvent) and that, lit, imbues passing
+    // spears with fire.
     public static Torch ElementalTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent, string layer = "Interactable")
     {
-        var go = Obj(name, parent, pos, layer);
+        return ElementalTorch(Obj(name, parent, pos, layer), lit, saveEvent);
+    }
+
+    // The same on go, a scene object or a prefab.
+    public static Torch ElementalTorch(GameObject go, bool lit, string saveEvent = null)
+    {
         var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
         el.activateElement = DamageType.Fire;
         el.spearMask = Characters.Mask("CharacterHit");
