@@ -62,28 +62,6 @@ public static class Bosses
         return p;
     }
 
-    // A bomb: thrown or hit, it explodes (enemies and interactables in its radius take a smash).
-    public static Bomb BombPrefab(string name)
-    {
-        var go = Build.Prefab(name);
-        go.layer = LayerMask.NameToLayer("Throwable");
-        go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f); // Garnet's throw casts the box of what she holds
-        Enemies.Skeleton(go.transform);
-        go.AddComponent<Throwable>();
-        var b = go.AddComponent<Bomb>();
-        b.maxHealth = 1;
-        b.spSecondary = new tk2dSprite[0];
-        b.damage = 2;
-        b.explodeRadius = 1.5f;
-        b.explodeDelay = 0.5f;
-        b.explodeMask = Characters.Mask("Enemy", "Interactable");
-        b.characterMask = Characters.Mask("Character");
-        b.bombEffectPrefab = Characters.Effect("BombEffect").gameObject;
-        b.spawnSnd = Build.Clip("BombSpawn");
-        b.chargeSnd = Build.Clip("BombCharge");
-        return b;
-    }
-
     // ---- Fable: steal phase (pull the book back), bomb phase (a bomb of its own drops), duplicate phase (fire) ----
 
     public static void Fable()
@@ -129,8 +107,8 @@ public static class Bosses
         p.amp = 0.5f;
         p.launchSnd = Build.Clip("FableLaunch");
         f.duplicateProjectile = p;
-        f.bombPrefab = BombPrefab("Bomb");
-        f.enemyBombPrefab = BombPrefab("EnemyBomb");
+        f.bombPrefab = Puzzles.Bomb("Bomb", "Throwable", 1, 1.5f, 0.5f);  // Garnet lifts it; landing, it goes off at once
+        f.enemyBombPrefab = Puzzles.Bomb("EnemyBomb", "Throwable", 1, 1.5f, 0.5f);
         f.teleportSnd = Build.Clip("FableTeleport");
         Build.Finish();
     }
@@ -293,7 +271,7 @@ public static class Bosses
         var spawner = spawnerGo.AddComponent<BombSpawner>();
         spawner.spSecondary = new tk2dSprite[0];
         spawner.respawnDelay = 2f;
-        spawner.bombPrefab = BombPrefab("Bomb");
+        spawner.bombPrefab = Puzzles.Bomb("Bomb", "Throwable", 1, 1.5f, 0.5f);
         spawner.bombSpawnPoint = Build.Child("SpawnPoint", spawnerGo.transform).transform;
         spawner.bombSpawnPoint.position = new Vector2(5f, 3f);
         Build.Finish();

@@ -197,7 +197,7 @@ public static class Puzzles
 
         // Bombs blow up rocks (Smashable, saved), switches and other bombs in their radius; a spawner refills them once
         // its activator (saved as State_BombSpawner) is on.
-        var bomb = Bomb();
+        var bomb = Bomb("BombPrefab", "Interactable", 0, 2f, 1f);  // in reach of Steven's shield; a hit sets off its delay
         var placed = Object.Instantiate(bomb.gameObject, r1);
         placed.name = "Bomb";
         placed.transform.position = new Vector2(20f, 2f);
@@ -288,29 +288,28 @@ public static class Puzzles
         rock.gameObject.AddComponent<Smashable>().saveStateEvent = saveEvent;
     }
 
-    // The bomb prefab: a thrown or hit bomb explodes after its delay and smashes what is in its radius.
-    static Bomb Bomb()
+    // A bomb prefab: thrown or hit, it explodes after its delay (at once if that takes its health) and smashes the enemies
+    // and interactables in its radius.
+    public static Bomb Bomb(string name, string layer, int health, float radius, float delay)
     {
-        var go = Build.Prefab("BombPrefab");
-        go.layer = Layer("Interactable");  // in reach of Steven's shield
-        go.AddComponent<tk2dSprite>();
-        go.AddComponent<Renderer>();
+        var go = Build.Prefab(name);
+        go.layer = Layer(layer);
         go.AddComponent<ZoneObject>();
         go.AddComponent<Rigidbody2D>();
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f); // Garnet's throw casts the box of what she holds
         go.AddComponent<ActivateableHit>().oneWay = true;
         go.AddComponent<Throwable>();
-        Build.Child("Skeleton", go.transform).AddComponent<SkeletonAnimation>();
+        Enemies.Skeleton(go.transform);
         var b = go.AddComponent<Bomb>();
+        b.maxHealth = health;
         b.spSecondary = new tk2dSprite[0];
         b.damage = 2;
-        b.explodeRadius = 2f;
-        b.explodeDelay = 1f;
+        b.explodeRadius = radius;
+        b.explodeDelay = delay;
         b.explodeMask = Characters.Mask("Interactable", "Enemy");
         b.characterMask = Characters.Mask("Character");
         b.spawnSnd = Build.Clip("BombSpawn");
         b.chargeSnd = Build.Clip("BombCharge");
-        b.deathSnds = Build.Clips("BombBlast", 1);
         b.bombEffectPrefab = Characters.Effect("BombEffect").gameObject;
         return b;
     }
