@@ -42,7 +42,9 @@ public static class Puzzles
 
     static Platform Platform(string name, Transform parent, Vector2 pos, Activateable trigger, bool startUp)
     {
-        var p = Ent<Platform>(name, parent, pos, "Obstacle", new Vector2(1.5f, 1.5f));
+        var go = Obj(name, parent, pos, "Obstacle");
+        Build.Sprite2D<tk2dSprite>("Sprite", go.transform);  // what lowers (spTransform); the collider stays
+        var p = Entity<Platform>(go, new Vector2(1.5f, 1.5f));
         p.trigger = trigger;
         p.startUp = startUp;
         p.toggleSnd = Build.Clip("PlatformToggle");
@@ -184,7 +186,9 @@ public static class Puzzles
         var topSprite = top.AddComponent<tk2dSprite>();
         top.AddComponent<Renderer>();
         top.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
-        top.AddComponent<Pullable>().saveStateEvent = "State_PZ_Pillar";
+        var pull = top.AddComponent<Pullable>();
+        pull.saveStateEvent = "State_PZ_Pillar";
+        pull.pullPoint = top.transform;
         var pillar = pillarGo.AddComponent<Pillar>();
         pillar.spSecondary = new tk2dSprite[0];
         pillar.topSprite = topSprite;
@@ -193,7 +197,7 @@ public static class Puzzles
 
         // Bombs blow up rocks (Smashable, saved), switches and other bombs in their radius; a spawner refills them once
         // its activator (saved as State_BombSpawner) is on.
-        var bomb = Bomb();
+        var bomb = Bomb("BombPrefab", "Interactable", 0, 2f, 1f);  // in reach of Steven's shield; a hit sets off its delay
         var placed = Object.Instantiate(bomb.gameObject, r1);
         placed.name = "Bomb";
         placed.transform.position = new Vector2(20f, 2f);
@@ -223,10 +227,11 @@ public static class Puzzles
         Build.Finish();
     }
 
-    // Adds the entity T to an object that may already hold its Activateable, with a sprite and a box collider.
+    // Adds the entity T to an object that may already hold its Activateable, with a sprite (unless it has one below it) and
+    // a box collider.
     public static T Entity<T>(GameObject go, Vector2 size, bool trigger = false) where T : Entity
     {
-        go.AddComponent<tk2dSprite>();
+        if (go.GetComponentsInChildren<tk2dSprite>(true).Length == 0) go.AddComponent<tk2dSprite>();
         go.AddComponent<Renderer>();
         go.AddComponent<ZoneObject>();
         var box = go.AddComponent<BoxCollider2D>();
@@ -248,12 +253,19 @@ public static class Puzzles
         return t;
     }
 
+    // A torch that a fire spear lights (an elemental activateable, saved under saveEvent) and that, lit, imbues passing
+    // spears with fire.
     public static Torch ElementalTorch(string name, Transform parent, Vector2 pos, bool lit, string saveEvent, string layer = "Interactable")
     {
-        var go = Obj(name, parent, pos, layer);
+        return ElementalTorch(Obj(name, parent, pos, layer), lit, saveEvent);
+    }
+
+    // The same on go, a scene object or a prefab.
+    public static Torch ElementalTorch(GameObject go, bool lit, string saveEvent = null)
+    {
         var el = Saved(go.AddComponent<ActivateableElemental>(), saveEvent);
         el.activateElement = DamageType.Fire;
-        el.spearMask = Characters.Mask("Default");
+        el.spearMask = Characters.Mask("CharacterHit");
         var hc = Build.Child("HitCollider", go.transform);
         var hcCol = hc.AddComponent<CircleCollider2D>();
         hcCol.radius = 0.5f;
@@ -276,29 +288,28 @@ public static class Puzzles
         rock.gameObject.AddComponent<Smashable>().saveStateEvent = saveEvent;
     }
 
-    // The bomb prefab: a thrown or hit bomb explodes after its delay and smashes what is in its radius.
-    static Bomb Bomb()
+    // A bomb prefab: thrown or hit, it explodes after its delay (at once if that takes its health) and smashes the enemies
+    // and interactables in its radius.
+    public static Bomb Bomb(string name, string layer, int health, float radius, float delay)
     {
-        var go = Build.Prefab("BombPrefab");
-        go.layer = Layer("Interactable");  // in reach of Steven's shield
-        go.AddComponent<tk2dSprite>();
-        go.AddComponent<Renderer>();
+        var go = Build.Prefab(name);
+        go.layer = Layer(layer);
         go.AddComponent<ZoneObject>();
         go.AddComponent<Rigidbody2D>();
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f); // Garnet's throw casts the box of what she holds
         go.AddComponent<ActivateableHit>().oneWay = true;
         go.AddComponent<Throwable>();
-        Build.Child("Skeleton", go.transform).AddComponent<SkeletonAnimation>();
+        Enemies.Skeleton(go.transform);
         var b = go.AddComponent<Bomb>();
+        b.maxHealth = health;
         b.spSecondary = new tk2dSprite[0];
         b.damage = 2;
-        b.explodeRadius = 2f;
-        b.explodeDelay = 1f;
+        b.explodeRadius = radius;
+        b.explodeDelay = delay;
         b.explodeMask = Characters.Mask("Interactable", "Enemy");
         b.characterMask = Characters.Mask("Character");
         b.spawnSnd = Build.Clip("BombSpawn");
         b.chargeSnd = Build.Clip("BombCharge");
-        b.deathSnds = Build.Clips("BombBlast", 1);
         b.bombEffectPrefab = Characters.Effect("BombEffect").gameObject;
         return b;
     }
