@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Fungus;
 using Spine.Unity;
@@ -178,14 +176,10 @@ public class DialogTests : GameTest
         Scenes.RegisterAll();
         Build.Register("Dialogs/TestDialog", Assets.Dialog("TestDialog")).AddCommand<Conversation>("Start").ConversationText = "A: test";
         Build.Register("Dialogs/Intro_Page", Assets.Dialog("Intro_Page")).AddCommand<Conversation>("Start").ConversationText = "A: page";
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        try {
+        var text = Logged(log => {
             Commands.Start("DialogTest");
             RunUntil(() => log.ToString().Contains("(Past, line 1)"), 60f);
-        } finally { Console.SetOut(stdout); }
-        var text = log.ToString();
+        });
         Assert.DoesNotContain("A: test", text);
         Assert.DoesNotContain("A: page", text);
         Assert.DoesNotContain("(not played by the test screen)", text);

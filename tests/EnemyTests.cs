@@ -189,14 +189,9 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => Object.FindObjectOfType<Enemy>() != null, 3f));
         foreach (var (x, room) in new[] { (49f, 3), (47f, 2) }) {
             DialogTests.Tap(x, 4.5f);
-            var log = new System.IO.StringWriter();
-            var stdout = System.Console.Out;
-            System.Console.SetOut(log);
-            try {
-                Assert.True(RunUntil(() => GM.Z.currentNodeX == room && GM.state == GM.GameState.Game, 6f));
-            } finally { System.Console.SetOut(stdout); }
+            var log = Logged(_ => Assert.True(RunUntil(() => GM.Z.currentNodeX == room && GM.state == GM.GameState.Game, 6f)));
             Assert.False(GM.Z.InCombat, "in combat in room " + room);
-            Assert.DoesNotContain("ERROR", log.ToString());
+            Assert.DoesNotContain("ERROR", log);
             Commands.Wait(1f);
         }
     }

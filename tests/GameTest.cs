@@ -52,6 +52,18 @@ public abstract class GameTest : IDisposable
         Assert.True(RunUntil(() => GM.state == GM.GameState.Game), "zone " + zone + " did not start");
     }
 
+    /// <summary>What the game logs (standard output) while run runs; run may read the log as it grows.</summary>
+    protected static string Logged(Action<StringWriter> run)
+    {
+        var log = new StringWriter();
+        var stdout = Console.Out;
+        Console.SetOut(log);
+        try {
+            run(log);
+        } finally { Console.SetOut(stdout); }
+        return log.ToString();
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();

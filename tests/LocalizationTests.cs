@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -75,10 +73,7 @@ public class LocalizationTests : TitleTest
     [Fact]
     public void EveryKeyTheScenesAskForIsInEveryLanguage()
     {
-        var log = new StringWriter();
-        var stdout = Console.Out;
-        Console.SetOut(log);
-        try {
+        var log = Logged(_ => {
             foreach (var lang in GM.L.Languages.Skip(1).ToList()) {
                 GM.L.Language = lang;
                 ToTitle();
@@ -91,10 +86,8 @@ public class LocalizationTests : TitleTest
                 Commands.Wait(0.5f);
                 Commands.Click("CloseButton");
             }
-        } finally {
-            Console.SetOut(stdout);
-        }
-        Assert.DoesNotContain("Missing Key", log.ToString());
+        });
+        Assert.DoesNotContain("Missing Key", log);
     }
 
     // In Russian the localized font reaches every text of the title and the zone, hidden ones too; switched to English,
