@@ -62,6 +62,12 @@ public static class Bosses
         return p;
     }
 
+    // The arenas' bomb: Garnet lifts it; landing, it goes off at once.
+    static Bomb Bomb(string name)
+    {
+        return Puzzles.Bomb(name, "Throwable", 1, 1.5f, 0.5f);
+    }
+
     // ---- Fable: steal phase (pull the book back), bomb phase (a bomb of its own drops), duplicate phase (fire) ----
 
     public static void Fable()
@@ -107,8 +113,8 @@ public static class Bosses
         p.amp = 0.5f;
         p.launchSnd = Build.Clip("FableLaunch");
         f.duplicateProjectile = p;
-        f.bombPrefab = Puzzles.Bomb("Bomb", "Throwable", 1, 1.5f, 0.5f);  // Garnet lifts it; landing, it goes off at once
-        f.enemyBombPrefab = Puzzles.Bomb("EnemyBomb", "Throwable", 1, 1.5f, 0.5f);
+        f.bombPrefab = Bomb("Bomb");
+        f.enemyBombPrefab = Bomb("EnemyBomb");
         f.teleportSnd = Build.Clip("FableTeleport");
         Build.Finish();
     }
@@ -271,7 +277,7 @@ public static class Bosses
         var spawner = spawnerGo.AddComponent<BombSpawner>();
         spawner.spSecondary = new tk2dSprite[0];
         spawner.respawnDelay = 2f;
-        spawner.bombPrefab = Puzzles.Bomb("Bomb", "Throwable", 1, 1.5f, 0.5f);
+        spawner.bombPrefab = Bomb("Bomb");
         spawner.bombSpawnPoint = Build.Child("SpawnPoint", spawnerGo.transform).transform;
         spawner.bombSpawnPoint.position = new Vector2(5f, 3f);
         Build.Finish();
