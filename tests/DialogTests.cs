@@ -131,6 +131,7 @@ public class DialogTests : GameTest
         Dialogs.Cmd<DestroyObject>(f, "objName", "Nobody");
         Dialogs.Cmd<CreateObject>(f, "createPosObjectName", "Nowhere");
         Dialogs.Cmd<CreateGestureAnimation>(f, "createPosObjectName", "Nowhere");
+        Dialogs.Cmd<SetEventState>(f);
         f.AddCommand<Conversation>("Start").ConversationText = "Steven: Still here.";
         GM.SG.MarkDialogPlayed("Talk");
         EnterZone("Zone_Dialogs");
@@ -139,6 +140,28 @@ public class DialogTests : GameTest
         Assert.Equal(GM.GameState.Dialog, GM.state);
         Assert.True(RunUntil(Finished, 3f));
         Assert.True(GM.SG.DialogPlayed("Broken"));
+    }
+
+    // A gem off screen is switched in at the spot, and the dialog goes on only once she has landed.
+    [Fact]
+    public void MovingAnInactiveGemWaitsForTheSwitch()
+    {
+        var f = Assets.Dialog("Switch");
+        Dialogs.Cmd<MoveCharacter>(f, "character", C.Amethyst, "movePosition", new Vector2(6f, 3f));
+        f.AddCommand<Conversation>("Start").ConversationText = "Amethyst: Here.";
+        GM.SG.MarkDialogPlayed("Talk");
+        GM.SG.UnlockCharacter(C.Garnet);
+        GM.SG.UnlockCharacter(C.Amethyst);
+        EnterZone("Zone_Dialogs");
+        Engine.RegisterResource("Dialogs/Switch", f);
+        var text = Logged(log => {
+            GM.D.ShowDialog("Switch", false);
+            Assert.DoesNotContain("Amethyst: Here.", log.ToString());
+            Assert.True(RunUntil(Finished, 5f));
+        });
+        Assert.Contains("Amethyst: Here.", text);
+        Assert.Same(GM.C.Get(C.Amethyst), GM.C.activeGem);
+        Assert.True(Vector2.Distance(GM.C.activeGem.transform.position, new Vector2(6f, 3f)) < 0.6f);
     }
 
     // A prop without a skeleton plays its particles on "Start"/"Stop"; a skeleton prop goes back to idle after a one-shot.

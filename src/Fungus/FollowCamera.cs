@@ -17,8 +17,7 @@ namespace Fungus
 
         public override void OnEnter()
         {
-            // Continue is called only when a name is set. A missing object still continues after
-            // logging the error.
+            // A missing name or object still continues after logging the error.
             if (!string.IsNullOrEmpty(followObjectName)) {
                 GameObject followObj = GameObject.Find(followObjectName);
                 if (followObj != null) {
@@ -28,10 +27,10 @@ namespace Fungus
                 } else {
                     Debug.LogError("Error: Could not find follow object. " + followObjectName);
                 }
-                Continue();
             } else {
                 Debug.LogError("Error: No follow object specified.");
             }
+            Continue();
         }
 
         public override string GetSummary()

@@ -24,6 +24,11 @@ namespace Fungus
 
 		public override void OnEnter()
 		{
+			if (saveItemVar == null) {
+				Continue();
+				return;
+			}
+
 			// The flowchart variable and the save are each updated separately by the same amount,
 			// so they only match if they matched before. A negative amount decreases the count.
 			saveItemVar.Value += incAmount;

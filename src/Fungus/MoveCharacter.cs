@@ -45,9 +45,11 @@ namespace Fungus
 
             if (c != null) {
                 var gem = c as CharacterGem;
-                // An inactive gem is switched in at the target position instead of being moved.
+                // An inactive gem is switched in at the target position instead of being moved, and
+                // the command continues once the switch is done.
                 if (gem != null && !gem.isActiveAndEnabled) {
                     GM.C.SwitchGem(gem, movePosition, () => { Continue(); });
+                    return;
                 } else if (moveInstant) {
                     // Instant placement sets the full position, so z becomes 0 from the Vector2.
                     c.transform.position = movePosition;
@@ -55,7 +57,7 @@ namespace Fungus
                     c.Move(movePosition);
                 }
             }
-            // The command continues right away, without waiting for the walk to finish.
+            // Otherwise the command continues right away, without waiting for the walk to finish.
             Continue();
         }
 

@@ -23,6 +23,11 @@ namespace Fungus
 
 		public override void OnEnter()
 		{
+			if (saveEventVar == null) {
+				Continue();
+				return;
+			}
+
 			saveEventVar.Value = eventOccured;
 
 			var saveId = saveEventVar.Key;
