@@ -29,6 +29,9 @@ public class Pillar : EntityInteractable {
 	public override void Hit(Entity source, DamageType type, int value, Vector3? knockback = null) {
 		if(pullable.enabled && type == DamageType.Smash) {
 			OnPull(source, false);
+			// A smash that topples it is saved as a pull is.
+			if(!pullable.enabled && !string.IsNullOrEmpty(pullable.saveStateEvent))
+				GM.SG.SetEvent(pullable.saveStateEvent, true);
 		}
 	}
 

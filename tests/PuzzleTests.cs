@@ -220,6 +220,17 @@ public class PuzzleTests : GameTest
     }
 
     [Fact]
+    public void SmashedPillarStaysDownAfterAReload()
+    {
+        Enter("East");
+        Hit("Pillar", DamageType.Smash);  // Steven stands on the pit's side
+        Commands.Wait(2f);
+        Assert.False(GameObject.Find("Pit").GetComponent<Collider2D>().enabled);
+        Reload();
+        Assert.False(GameObject.Find("Pit").GetComponent<Collider2D>().enabled);
+    }
+
+    [Fact]
     public void ActivatedSpawnerRefillsBombsThatItsHitsSetOff()
     {
         Enter("East");
