@@ -34,6 +34,13 @@ public class BookManager : MonoBehaviour
         GestureDetect.OnBookGestureStarted += StartProcessGesture;
     }
 
+    public void OnDestroy()
+    {
+        if (GM.Z != null)
+            GM.Z.OnNodeChange -= OnNodeChange;
+        GestureDetect.OnBookGestureStarted -= StartProcessGesture;
+    }
+
     private void OnNodeChange(Node nextNode, NodeChange state)
     {
         if(state == NodeChange.Start) ZoneUI.I.BookShakeOff();

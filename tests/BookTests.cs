@@ -159,6 +159,18 @@ public class BookTests : GameTest
         Assert.Equal(GM.GameState.QuickTravel, GM.state);
     }
 
+    // The manager destroyed leaves no handler behind: a stroke in the book starts no routine on it.
+    [Fact]
+    public void DestroyedManagerLeavesNoHandlers()
+    {
+        Enter(GestureShape.Illusion);
+        OpenBook();
+        GM.B.name = "GoneBookManager";
+        Object.Destroy(GM.B);
+        Commands.Frame();
+        Assert.DoesNotContain("'GoneBookManager'", Logged(log => Stroke(TriangleOnWall)));
+    }
+
     // The star opens quick travel; the tutorial blocks travelling; closing goes back to the book; a visited zone is travelled to.
     [Fact]
     public void NavigationOpensQuickTravelToAVisitedZone()
