@@ -129,7 +129,8 @@ public class GestureDetect : MonoBehaviour
 	private bool AnyPointerOverGameObject()
 	{
 		var eventData = new PointerEventData(EventSystem.current);
-		eventData.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+		// Touches are not simulated as the mouse here (see Awake), so a finger is read from the touches.
+		eventData.position = Input.touchCount > 0 ? Input.touches[0].position : new Vector2(Input.mousePosition.x, Input.mousePosition.y);
 		List<RaycastResult> results = new List<RaycastResult>();
 		EventSystem.current.RaycastAll(eventData, results);
 		return (results.Count > 0);

@@ -26,6 +26,31 @@ public class GestureTests : GemsZoneTest
         Assert.False(Saved("State_Gems_Rock"));
     }
 
+    // Issue 25.6: a finger (the mouse not simulated) on a button starts no gesture; off the button it walks Steven.
+    [Fact]
+    public void TouchOnAButtonIsNoGesture()
+    {
+        Enter();
+        var steven = Get(C.Steven);
+        var start = steven.pos;
+        var button = new GameObject("Button", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
+        button.rectTransform.position = Commands.ToScreen(new Vector2(8f, 2f));
+        button.rectTransform.sizeDelta = new Vector2(100f, 100f);
+        System.Action touch = () => {
+            foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended }) {
+                Engine.SetTouches(new Touch { position = button.rectTransform.position, phase = phase });
+                Commands.Frame();
+            }
+            Engine.SetTouches();
+            Commands.Wait(1f);
+        };
+        touch();
+        Assert.Equal(start, steven.pos);
+        button.gameObject.SetActive(false);
+        touch();
+        Assert.NotEqual(start, steven.pos);
+    }
+
     [Fact]
     public void StrokeUnderOneUnitIsATapLongerIsAShieldLine()
     {

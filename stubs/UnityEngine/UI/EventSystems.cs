@@ -1,4 +1,4 @@
-// Stand-in for the game engine's (UnityEngine.EventSystems) event system: pointer data and handler interfaces; UI raycasts hit nothing, since nothing is drawn.
+// Stand-in for the game engine's (UnityEngine.EventSystems) event system: pointer data and handler interfaces; UI raycasts hit the active graphics whose rect (sizeDelta about the position, in screen pixels as on an overlay canvas) holds the point.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,6 +16,11 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
+            foreach (var g in FindObjectsOfType<UI.Graphic>())
+            {
+                Vector2 d = eventData.position - (Vector2)g.transform.position, half = g.rectTransform.sizeDelta / 2f;
+                if (Mathf.Abs(d.x) < half.x && Mathf.Abs(d.y) < half.y) raycastResults.Add(new RaycastResult());
+            }
         }
     }
 
