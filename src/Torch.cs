@@ -34,8 +34,8 @@ public class Torch : EntityInteractable
     {
         activateable.OnActivate -= OnActivate;
         // Runs after unsubscribing; while disabled the fire is shown out, because UpdateSprite
-        // checks enabled.
-        UpdateSprite();
+        // checks enabled. Before Start the animation state may not be ready, as in OnEnable.
+        if(started) UpdateSprite();
     }
 
     public void Start()
