@@ -48,7 +48,7 @@ public class DialogManager : MonoBehaviour
         dialogEnemies.Clear();
 
         // Touch is mapped to mouse while the dialog runs; the previous setting is restored in
-        // DialogFinished.
+        // DialogFinished, or below when the dialog does nothing.
         simulateMouseTouch = Input.simulateMouseWithTouches;
         Input.simulateMouseWithTouches = true;
 
@@ -67,6 +67,7 @@ public class DialogManager : MonoBehaviour
             GM.state = GM.GameState.Dialog;
         }
         else{
+            Input.simulateMouseWithTouches = simulateMouseTouch;
             DialogCleanup();
         }
     }
