@@ -23,6 +23,12 @@ public class ActivateableNodeEnter : Activateable
         GM.Z.OnNodeChange += OnNodeChange;
     }
 
+    public void OnDestroy()
+    {
+        if (GM.Z != null)
+            GM.Z.OnNodeChange -= OnNodeChange;
+    }
+
     void OnNodeChange(ZE.Node nextNode, NodeChange state) 
     {
         if (state == NodeChange.End) 

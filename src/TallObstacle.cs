@@ -16,6 +16,12 @@ public class TallObstacle : EntityBehavior
         GM.Z.OnNodeChange += OnNodeChange;
     }
 
+    public void OnDestroy()
+    {
+        if (GM.Z != null)
+            GM.Z.OnNodeChange -= OnNodeChange;
+    }
+
     void OnNodeChange(ZE.Node nextNode, NodeChange state) 
     {
         if (state == NodeChange.Start && zo.parentNodes.Count > 0) {
