@@ -52,6 +52,7 @@ public class WebPanelUI : MonoBehaviour {
         } else {
             webView.Hide(false, UniWebViewTransitionEdge.None, 0.4f);
         }
+        www.Dispose();
     }
 
     public void WebClose() {

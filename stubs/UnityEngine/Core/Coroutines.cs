@@ -60,7 +60,7 @@ namespace UnityEngine
     }
 
     // No network here: a page answers only if the host put it in Engine.WebPages and reachability is on.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, System.IDisposable
     {
         public string text { get; }
         public string error { get; }
@@ -71,5 +71,6 @@ namespace UnityEngine
             else { text = ""; error = "Cannot resolve destination host"; }
         }
         public override bool keepWaiting { get { return false; } }
+        public void Dispose() { }
     }
 }
