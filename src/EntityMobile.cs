@@ -150,9 +150,8 @@ public class EntityMobile : Entity {
     private IEnumerator WaitForAnimTimeRoutine(float t) {
         var track = skAnim.state.GetCurrent(0);
 
-        // Keeps the entry found at start, so a replaced animation may never reach t and loop
-        // forever.
-        while (track.TrackTime < t) {
+        // Ends when the entry found at start reaches t or another animation replaces it.
+        while (track.TrackTime < t && skAnim.state.GetCurrent(0) == track) {
             yield return 0;
         }
     }

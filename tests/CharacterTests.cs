@@ -89,6 +89,20 @@ public class CharacterTests : GemsZoneTest
         Assert.Equal(12, Get(C.Steven).Health);
     }
 
+    // Issue 23.3: a wait for an animation time ends when another animation replaces the one it waits on.
+    [Fact]
+    public void WaitForAnimTimeEndsWhenAnotherAnimationReplacesIt()
+    {
+        Enter();
+        var steven = Get(C.Steven);
+        bool done = false;
+        System.Collections.IEnumerator Wait() { yield return steven.WaitForAnimTime(5f); done = true; }
+        steven.PlayAnim("Hit", false, true);
+        steven.StartCoroutine(Wait());
+        steven.PlayAnim("Idle", true, true);
+        Assert.True(RunUntil(() => done, 1f));
+    }
+
     [Fact]
     public void HeartAndHealAuraRaiseHealthUpToMax()
     {
