@@ -53,9 +53,9 @@ public class AmethystPull : CharacterSkill {
 
 		if (gData.final) {
 			// A Pullable wins over a Throwable; the Throwable search runs only when no Pullable
-			// was found.
+			// was found, and a Pullable clears the Throwable of an earlier gesture.
 			pullableTarget = FindTarget<Pullable>(owner, gData.end, pullMask, out targetClosestPoint);
-			if (pullableTarget == null) throwableTarget = FindTarget<Throwable>(owner, gData.end, pullMask, out targetClosestPoint);
+			throwableTarget = pullableTarget == null ? FindTarget<Throwable>(owner, gData.end, pullMask, out targetClosestPoint) : null;
 
 			if (throwableTarget != null) {
 				throwableTarget.entity.InteractFlash();

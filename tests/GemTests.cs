@@ -18,6 +18,21 @@ public class GemTests : GemsZoneTest
         Assert.True(RunUntil(() => Saved("State_Gems_Rock"), 3f));
     }
 
+    // Issue 23.1: a whip aimed at the block and not used leaves no target behind: a whip at a hook out of reach is out of range.
+    [Fact]
+    public void WhipAtFarHookAfterUnusedWhipAtBlockIsOutOfRange()
+    {
+        Enter(C.Amethyst);
+        var pull = Get(C.Amethyst).GetComponent<AmethystPull>();
+        var at = Get(C.Amethyst).pos;
+        var hook = new Vector3(15f, 7.5f);
+        GameObject.Find("Hook").transform.position = hook;
+        pull.Target(new GestureData(GestureShape.PullBackLine, at, new Vector3(6f, 2f), null, true));
+        Assert.True(pull.InRange());
+        pull.Target(new GestureData(GestureShape.PullBackLine, at, hook, null, true));
+        Assert.False(pull.InRange());
+    }
+
     // Issue 14.3: only gems unlocked in the save spawn outside their own zones.
     [Fact]
     public void OnlyGemsUnlockedInSaveSpawn()
