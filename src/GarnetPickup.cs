@@ -94,6 +94,8 @@ public class GarnetPickup : CharacterSkill {
 		GM.S.PlayEffectOnce(liftSnds);
 
 		yield return new WaitForSeconds(0.4f);
+		// A stun or jump-out during the lift has dropped the object already.
+		if (grabbedThrowable == null) { InProgress = false; yield break; }
 
 		// The held object leaves the pathfinding grid while carried.
 		Entity.UpdateAstarBounds(grabbedThrowable.entity.col, false);
@@ -123,6 +125,8 @@ public class GarnetPickup : CharacterSkill {
 			GM.S.PlayEffectOnce(throwSnd);
 
 			yield return new WaitForSeconds(0.29f);
+			// A stun or jump-out during the wind-up has dropped the object already.
+			if (grabbedThrowable == null) yield break;
 		}
 
 		Vector3 startPos = owner.pos;

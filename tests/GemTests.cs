@@ -18,6 +18,41 @@ public class GemTests : GemsZoneTest
         Assert.True(RunUntil(() => Saved("State_Gems_Rock"), 3f));
     }
 
+    // Issues 23.5 and 23.17: a stun in the lift or in the throw's wind-up drops the block and ends the lift or throw there;
+    // Garnet then lifts it again and throws it onto the plate.
+    [Fact]
+    public void StunInLiftOrThrowDropsBlockAndGarnetGoesOn()
+    {
+        Enter(C.Garnet);
+        var garnet = Get(C.Garnet);
+        var pickup = garnet.GetComponent<GarnetPickup>();
+        var block = GameObject.Find("Block").transform;
+        System.Action lift = () => {   // Steven walks up to the block, then Garnet lifts it
+            var b = block.position;
+            Stroke(b.x - 1.5f, b.y + 1f);
+            Commands.Wait(2f);
+            Stroke(b.x - 1f, b.y - 1f, b.x, b.y, b.x + 1f, b.y - 1f);
+        };
+        var log = Logged(_ => {
+            lift();
+            Assert.True(RunUntil(() => pickup.InProgress, 3f));
+            garnet.Stun(0.5f);
+            Commands.Wait(1.5f);
+            Assert.False(pickup.InProgress);
+            lift();
+            Assert.True(RunUntil(() => pickup.Grabbing && !pickup.InProgress, 3f));
+            Stroke(9f, 3.5f, 10f, 2f, 11f, 3.5f);
+            Assert.True(RunUntil(() => garnet.GetComponent<GarnetThrow>().InProgress, 3f));
+            garnet.Stun(0.5f);
+            Commands.Wait(1.5f);
+            lift();
+            Assert.True(RunUntil(() => pickup.Grabbing, 3f));
+            Stroke(9f, 3.5f, 10f, 2f, 11f, 3.5f);
+            Assert.True(RunUntil(() => Saved("State_Gems_Plate"), 3f));
+        });
+        Assert.DoesNotContain("NullReferenceException", log);
+    }
+
     // Issue 23.1: a whip aimed at the block and not used leaves no target behind: a whip at a hook out of reach is out of range.
     [Fact]
     public void WhipAtFarHookAfterUnusedWhipAtBlockIsOutOfRange()
