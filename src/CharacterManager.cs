@@ -75,10 +75,8 @@ public class CharacterManager : MonoBehaviour
 			// A gem not yet unlocked in the save still spawns in its own zones once its intro
 			// dialog has played.
 			if (GM.SG.CharacterUnlocked(c.id) || UnlockOverride(c.id)){ //Instantiate Characters
+				if((ZoneManager.nextZone == "Zone_Barn" || ZoneManager.nextZone == "Cutscene_End") && c.IsGem) continue; //dont spawn the gems if this zone is the barn
 				var cInstance = Instantiate(c);
-				// The instance is already created when this skips it, so in the barn or end
-				// cutscene the gem object stays in the scene but is not tracked in chars.
-				if((ZoneManager.nextZone == "Zone_Barn" || ZoneManager.nextZone == "Cutscene_End") && cInstance.IsGem) continue; //dont spawn the gems if this zone is the barn
 				cInstance.name = c.name;
 				chars[(int)cInstance.id] = cInstance;
 				cInstance.transform.position = GM.Z.zoneEntrance.transform.position + (Vector3)UnityEngine.Random.insideUnitCircle * .05f;

@@ -68,6 +68,17 @@ public class GemTests : GemsZoneTest
         Assert.False(pull.InRange());
     }
 
+    // Issue 23.14: entering the barn makes no gem, unlocked or not.
+    [Fact]
+    public void BarnMakesNoGem()
+    {
+        GM.SG.UnlockCharacter(C.Garnet);
+        EnterZone("Zone_Barn");
+        var objects = (System.Collections.Generic.List<GameObject>)typeof(Engine).GetField("objects",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(objects, g => g != null && g.name == "Garnet(Clone)");
+    }
+
     // Issue 14.3: only gems unlocked in the save spawn outside their own zones.
     [Fact]
     public void OnlyGemsUnlockedInSaveSpawn()
