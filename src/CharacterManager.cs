@@ -425,13 +425,12 @@ public class CharacterManager : MonoBehaviour
 					else{ //Execute Skill
 						if(chGem != null){
 							// Waits out any gem transition in progress before the skill fires.
-							// This direct GemTransition call bypasses the
-							// characterTransitionRoutine guard.
+							// This GemTransition holds the characterTransitionRoutine guard too.
 							while(activeGem == null){
 								yield return 0;
 							}
 							if(activeGem != chGem){
-								yield return StartCoroutine(GemTransition(chGem, currentSkill.MoveToPos, null));
+								yield return characterTransitionRoutine = StartCoroutine(GemTransition(chGem, currentSkill.MoveToPos, null));
 							}
 						}
 						ch.UseSkill(currentSkill, gData);

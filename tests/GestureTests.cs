@@ -16,6 +16,19 @@ public class GestureTests : GemsZoneTest
         Assert.Same(Get(C.Amethyst), GM.C.activeGem);
     }
 
+    // Issue 23.20: a gem switch asked for while a stroke's switch runs is dropped: Amethyst comes in, Pearl stays out.
+    [Fact]
+    public void SwitchAskedDuringStrokeSwitchIsDropped()
+    {
+        Enter(C.Garnet, C.Amethyst, C.Pearl);
+        Stroke(9f, 5.5f, 9f, 7.5f, 9f, 5.6f);
+        Assert.Null(GM.C.activeGem);
+        GM.C.SwitchGem((CharacterGem)Get(C.Pearl), new Vector3(6f, 6f), null);
+        Commands.Wait(2f);
+        Assert.Same(Get(C.Amethyst), GM.C.activeGem);
+        Assert.False(Get(C.Pearl).gameObject.activeSelf);
+    }
+
     // Issue 14.2: an unrecognised stroke (Unknown, GarnetSmash's shape) is locked out, not handed to Garnet.
     [Fact]
     public void UnknownStrokeIsLockedOut()
