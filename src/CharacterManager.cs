@@ -51,8 +51,8 @@ public class CharacterManager : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Subscribes to a static event and never unsubscribes, so a reloaded scene adds another
-	/// handler while the old one still points at a destroyed manager.
+	/// Subscribes to a static event and never unsubscribes: the GestureDetect this component
+	/// requires clears the event in its OnDestroy, so a reloaded scene keeps no old handler.
 	/// </summary>
 	public void Awake()
 	{
