@@ -138,7 +138,7 @@ public class CharacterGem : CharacterEntity {
 			PlayAnim("Taunt", true);
 
 			if (attackTimer < 0) {
-				StartCoroutine(AttackRoutine());
+				attackRoutine = StartCoroutine(AttackRoutine());
 				// A large value stops new routines from starting until AttackRoutine resets the
 				// timer.
 				attackTimer = 10f;	// Prevent infinite loop
@@ -157,6 +157,7 @@ public class CharacterGem : CharacterEntity {
 		}
 
 		attackTimer = meleeInterval;
+		attackRoutine = null;
 	}
 
 	public virtual void Attack_Exit() {
@@ -165,6 +166,9 @@ public class CharacterGem : CharacterEntity {
 		// Restores the partial-path setting turned off in Attack_Enter.
 		pathing.allowPartial = true;
 
+		// A running AttackRoutine stops here so it cannot hit the next target.
+		if (attackRoutine != null) StopCoroutine(attackRoutine);
+		attackRoutine = null;
 		attackTarget = null;
 	}
 	#endregion
