@@ -98,7 +98,9 @@ public class EntityMobile : Entity {
         if (snd == null)
             return;
 
-        // Volume is scaled by the global effect volume: 0.8 global at 0.5 gives 0.4.
+        // Volume is scaled by the global effect volume: 0.8 global at 0.5 gives 0.4. A fade from
+        // InterruptEffect still running is killed first.
+        effectSrc.DOKill();
         effectSrc.volume = GM.S.effectVolume * volumePercent;
         effectSrc.loop = loop;
         effectSrc.clip = snd;
