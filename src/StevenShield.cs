@@ -168,8 +168,8 @@ public class StevenShield : CharacterSkill
                             }
                         }
                         else {
-                            // This is the closest target so far, Connie will slash this target
-                            if (hitDist.magnitude < closestTargetDist) {
+                            // With no enemy found, the closest target so far is Connie's target
+                            if (!foundEnemy && hitDist.magnitude < closestTargetDist) {
                                 isClosestTarget = true;
                             }                                
                         }
