@@ -154,6 +154,11 @@ public class GarnetPickup : CharacterSkill {
 		grabbedThrowable = null;
 	}
 
+	public void OnDestroy() {
+		if (GM.Z != null)
+			GM.Z.OnNodeChange -= OnNodeChange;
+	}
+
 	void OnNodeChange(ZE.Node nextnode, NodeChange state) {
 		// Leaving a node releases the held object in place rather than carrying it across.
 		if (state == NodeChange.Exit && grabbedThrowable != null) {
