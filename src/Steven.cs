@@ -24,7 +24,7 @@ public class Steven : CharacterEntity
         }
         set {
             health = Mathf.Clamp(value, 0, maxHealth);
-            GM.SG.SetItem("Steven_Health", value);
+            GM.SG.SetItem("Steven_Health", health);
             ZoneUI.I.SetHealth(health, maxHealth);
         }
     }
