@@ -51,8 +51,8 @@ public class CharacterManager : MonoBehaviour
 	};
 
 	/// <summary>
-	/// Subscribes to a static event and never unsubscribes, so a reloaded scene adds another
-	/// handler while the old one still points at a destroyed manager.
+	/// Subscribes to a static event and never unsubscribes: the GestureDetect this component
+	/// requires clears the event in its OnDestroy, so a reloaded scene keeps no old handler.
 	/// </summary>
 	public void Awake()
 	{
@@ -75,10 +75,8 @@ public class CharacterManager : MonoBehaviour
 			// A gem not yet unlocked in the save still spawns in its own zones once its intro
 			// dialog has played.
 			if (GM.SG.CharacterUnlocked(c.id) || UnlockOverride(c.id)){ //Instantiate Characters
+				if((ZoneManager.nextZone == "Zone_Barn" || ZoneManager.nextZone == "Cutscene_End") && c.IsGem) continue; //dont spawn the gems if this zone is the barn
 				var cInstance = Instantiate(c);
-				// The instance is already created when this skips it, so in the barn or end
-				// cutscene the gem object stays in the scene but is not tracked in chars.
-				if((ZoneManager.nextZone == "Zone_Barn" || ZoneManager.nextZone == "Cutscene_End") && cInstance.IsGem) continue; //dont spawn the gems if this zone is the barn
 				cInstance.name = c.name;
 				chars[(int)cInstance.id] = cInstance;
 				cInstance.transform.position = GM.Z.zoneEntrance.transform.position + (Vector3)UnityEngine.Random.insideUnitCircle * .05f;
@@ -427,13 +425,12 @@ public class CharacterManager : MonoBehaviour
 					else{ //Execute Skill
 						if(chGem != null){
 							// Waits out any gem transition in progress before the skill fires.
-							// This direct GemTransition call bypasses the
-							// characterTransitionRoutine guard.
+							// This GemTransition holds the characterTransitionRoutine guard too.
 							while(activeGem == null){
 								yield return 0;
 							}
 							if(activeGem != chGem){
-								yield return StartCoroutine(GemTransition(chGem, currentSkill.MoveToPos, null));
+								yield return characterTransitionRoutine = StartCoroutine(GemTransition(chGem, currentSkill.MoveToPos, null));
 							}
 						}
 						ch.UseSkill(currentSkill, gData);

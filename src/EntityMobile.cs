@@ -98,7 +98,9 @@ public class EntityMobile : Entity {
         if (snd == null)
             return;
 
-        // Volume is scaled by the global effect volume: 0.8 global at 0.5 gives 0.4.
+        // Volume is scaled by the global effect volume: 0.8 global at 0.5 gives 0.4. A fade from
+        // InterruptEffect still running is killed first.
+        effectSrc.DOKill();
         effectSrc.volume = GM.S.effectVolume * volumePercent;
         effectSrc.loop = loop;
         effectSrc.clip = snd;
@@ -150,9 +152,8 @@ public class EntityMobile : Entity {
     private IEnumerator WaitForAnimTimeRoutine(float t) {
         var track = skAnim.state.GetCurrent(0);
 
-        // Keeps the entry found at start, so a replaced animation may never reach t and loop
-        // forever.
-        while (track.TrackTime < t) {
+        // Ends when the entry found at start reaches t or another animation replaces it.
+        while (track.TrackTime < t && skAnim.state.GetCurrent(0) == track) {
             yield return 0;
         }
     }
