@@ -104,14 +104,12 @@ public class Boss_Fable : Enemy {
         	--Health;
         }
 
-        // Not an else: a fire-type bomb hit moves the phase to Duplicate first and then passes
-        // this check too.
-        if (phase == Phases.Duplicate && type == DamageType.Fire) {
+        // Fire counts only once DuplicateRoutine has made the torch, so a fire-type bomb hit or
+        // fire landing while the bomb routine still runs takes no second health.
+        if (phase == Phases.Duplicate && type == DamageType.Fire && activeTorch != null) {
 			phase = Phases.Wait;
 			waitTimer = 5.0f;
         	duplicateHit = true;
-        	// activeTorch is only created in DuplicateRoutine, so fire damage reaching this branch
-        	// before that routine runs would find it null.
         	activeTorch.Death ();
         	activeTorch = null;
 			ZoneUI.I.BookShakeOff ();

@@ -41,6 +41,8 @@ public class BossTests : GameTest
         Assert.True(RunUntil(() => f.col.enabled && (bomb = Object.FindObjectsOfType<Bomb>().FirstOrDefault(b => b.name == "Bomb(Clone)")) != null, 20f));
         BombAt(bomb, f);
         Assert.True(RunUntil(() => f.Health == 1, 2f));
+        f.Hit(Steven, DamageType.Fire, 1); // before its torch exists: no hit
+        Assert.Equal(1, f.Health);
 
         Assert.True(RunUntil(() => Object.FindObjectOfType<Boss_Fable_Duplicate>() != null && Object.FindObjectOfType<Torch>() != null, 10f));
         f.Hit(Steven, DamageType.Fire, 1);
