@@ -355,14 +355,14 @@ public class Boss_Fable : Enemy {
 
 	        yield return new WaitForSeconds (2.0f);
 
-            // A new dud slot is only chosen when no live dud bomb exists, so an unexploded dud
-            // keeps its place and is not duplicated.
+            // A new dud slot is only chosen, and a dud dropped there, when no live dud bomb
+            // exists, so an unexploded dud keeps its place and is not duplicated.
             if (activeBomb == null || !activeBomb.col.enabled)
             	dudIndex = Random.Range (0, numBombs);
 	    	for (int i = 0; i < numBombs; i++) {
 	    		Vector3 dropPos = bombPattern.dropPositions[i];
 	    		if (i == dudIndex) {
-	                if (activeBomb == null) {
+	                if (activeBomb == null || !activeBomb.col.enabled) {
                         activeBomb = Instantiate(bombPrefab, dropPos, Quaternion.identity);
                         activeBomb.Spawn(false);
                         UpdateAstarBounds(activeBomb.col, true);

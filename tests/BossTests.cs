@@ -39,6 +39,10 @@ public class BossTests : GameTest
 
         Bomb bomb = null;
         Assert.True(RunUntil(() => f.col.enabled && (bomb = Object.FindObjectsOfType<Bomb>().FirstOrDefault(b => b.name == "Bomb(Clone)")) != null, 20f));
+        // A dud off the grid (as a lift takes it) is no live dud: the next round drops a new one.
+        var lifted = bomb;
+        lifted.col.enabled = false;
+        Assert.True(RunUntil(() => f.col.enabled && (bomb = Object.FindObjectsOfType<Bomb>().FirstOrDefault(b => b.name == "Bomb(Clone)" && b != lifted)) != null, 12f));
         BombAt(bomb, f);
         Assert.True(RunUntil(() => f.Health == 1, 2f));
         f.Hit(Steven, DamageType.Fire, 1); // before its torch exists: no hit
