@@ -302,8 +302,9 @@ public class Boss_Fable : Enemy {
     	ps.Stop ();
 		yield return 0;
 		// A timeout without a fire hit goes back to Idle in Duplicate phase after 2 seconds and
-		// repeats this routine.
-		waitTimer = 2.0f;
+		// repeats this routine; a fire hit keeps the damage handler's rest.
+		if (phase == Phases.Duplicate)
+			waitTimer = 2.0f;
 		fsm.ChangeState (States.Idle);
     }
 
