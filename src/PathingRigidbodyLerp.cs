@@ -268,9 +268,8 @@ public class PathingRigidbodyLerp : MonoBehaviour {
 		segment = points[this.currentWaypointIndex] - points[this.currentWaypointIndex - 1];
 
 
-		// Reaching the final segment counts as arrival, even before the last point itself is
-		// reached.
-		last = this.currentWaypointIndex == points.Count - 1;
+		// Arrival is the last point reached or passed along the final segment.
+		last = this.currentWaypointIndex == points.Count - 1 && Vector2.Dot(segment, nextPoint - pos) <= 0;
 
 		return minDist;
 	}

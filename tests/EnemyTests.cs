@@ -53,6 +53,21 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => clear.activated, 2f));
     }
 
+    // A move walks its whole path: to a target nearer than one path segment, and along the last segment of a longer path.
+    [Fact]
+    public void MoveEndsAtItsTarget()
+    {
+        EnterZone("Zone_Enemies");
+        var e = Find<Enemy>("Enemy");
+        Assert.True(RunUntil(() => State(e) == Enemy.States.Attacking, 5f));
+        foreach (var step in new[] { new Vector3(0.3f, 0f), new Vector3(2f, 2f) }) {
+            var target = e.pos + step;
+            e.Move(target);
+            Assert.True(RunUntil(() => State(e) == Enemy.States.Idle, 3f));
+            Assert.True(Vector3.Distance(target, e.pos) < 0.1f, "stopped at " + e.pos + " for " + target);
+        }
+    }
+
     [Fact]
     public void StunLastsByDamageTypeAndIsOnlyEverExtended()
     {
