@@ -224,7 +224,7 @@ public class PathingRigidbodyLerp : MonoBehaviour {
 			// Farther than maxPathDistance from the path, it steers toward the next waypoint.
 			// Otherwise it pushes along the segment direction.
 			if (sqrDist > this.sqrMaxPathDist) {
-				force = (nextPoint - pos).normalized * this.steeringPower * Time.deltaTime;
+				force = (nextPoint - pos).normalized * this.steeringPower;
 			} else {
 				force = segment.normalized * this.steeringPower;
 			}

@@ -68,6 +68,25 @@ public class EnemyTests : GameTest
         }
     }
 
+    // Pushed farther than maxPathDistance off its path, a mover steers back at the power it steers along it.
+    [Fact]
+    public void MoverOffItsPathSteersBack()
+    {
+        EnterZone("Zone_Enemies");
+        var prefab = Characters.Movement(2f);
+        prefab.maxPathDistance = 0.5f;
+        var body = new GameObject("Body");
+        body.transform.position = new Vector3(2f, 1f);
+        var p = body.AddComponent<Rigidbody2D>().AddChildPrefab(prefab);
+        p.TargetPos = new Vector3(7f, 1f);
+        p.canSearch = p.canMove = true;
+        Assert.True(RunUntil(() => p.HasPath, 1f));
+        p.canSearch = false;
+        body.transform.position += Vector3.up;
+        Commands.Wait(0.3f);
+        Assert.InRange(body.transform.position.y, 0.5f, 1.55f); // back near maxPathDistance of its path (y 1)
+    }
+
     [Fact]
     public void StunLastsByDamageTypeAndIsOnlyEverExtended()
     {
