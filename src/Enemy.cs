@@ -541,8 +541,11 @@ public class Enemy : EntityMobile, IBubbleTarget {
 		StopPathing();
 
 		GM.S.PlayEffectOnce(GM.S.Lib.poof);
-		poofEffect.gameObject.SetActive(true);
-		poofEffect.state.SetAnimation(0, "Poof", false);
+		// poofEffect is only made when a poofPrefab is set.
+		if (poofEffect != null) {
+			poofEffect.gameObject.SetActive(true);
+			poofEffect.state.SetAnimation(0, "Poof", false);
+		}
 
 		if (walkIsIdle) {
 			walkingEffectSrc.Stop();
@@ -551,8 +554,10 @@ public class Enemy : EntityMobile, IBubbleTarget {
 		// Without a bubble prefab there is no gem stage, so the poof effect is moved to the scene
 		// root to outlive the enemy, and the enemy dies at once.
 		if (bubblePrefab == null) {
-			poofEffect.transform.SetParent(null);
-			poofEffect.gameObject.AddComponent<AutoDestroySkeletonAnim>();
+			if (poofEffect != null) {
+				poofEffect.transform.SetParent(null);
+				poofEffect.gameObject.AddComponent<AutoDestroySkeletonAnim>();
+			}
 			Death();
 		} else {
 			PlayAnim("Gem", true, false);
@@ -575,7 +580,7 @@ public class Enemy : EntityMobile, IBubbleTarget {
 	public virtual void Poofed_Exit() {
 		gemTween.Rewind(true);
 		gameObject.layer = LayerMask.NameToLayer("Enemy");
-		poofEffect.gameObject.SetActive(false);
+		if (poofEffect != null) poofEffect.gameObject.SetActive(false);
 		// Leaving Poofed while bubbled goes straight into collection.
 		if (bubbled) {
 			BubbleTap();

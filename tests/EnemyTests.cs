@@ -130,6 +130,24 @@ public class EnemyTests : GameTest
         Assert.Equal(LayerMask.NameToLayer("Enemy"), e.gameObject.layer);
     }
 
+    // Without a poof effect a beaten enemy still turns into its gem and revives, and one without a gem stage dies.
+    [Fact]
+    public void EnemyWithoutPoofEffectStillPoofs()
+    {
+        EnterZone("Zone_Enemies");
+        var gem = Enemies.Setup<Enemy>(Build.Prefab("Gem"), 2, true);
+        var plain = Enemies.Setup<Enemy>(Build.Prefab("Plain"), 2, false);
+        gem.poofPrefab = plain.poofPrefab = null;
+        gem = Object.Instantiate(gem);
+        plain = Object.Instantiate(plain);
+        Commands.Frame();
+        gem.Hit(Steven, DamageType.Default, 2);
+        plain.Hit(Steven, DamageType.Default, 2);
+        Assert.Equal(Enemy.States.Poofed, State(gem));
+        Assert.True(RunUntil(() => plain == null, 1f));
+        Assert.True(RunUntil(() => State(gem) == Enemy.States.Attacking, 7f));
+    }
+
     [Fact]
     public void SpawnerEnemyJumpsInByMovePosAndKeepsTheRoomInCombat()
     {
