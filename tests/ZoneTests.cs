@@ -95,7 +95,7 @@ public class ZoneTests : GameTest
         EnterZone("Zone_Rooms");
         var tall = GameObject.Find("TallObstacle");
         WalkInto("0,1", 8f, 9.8f);
-        Commands.Wait(0.5f);
+        Commands.Wait(1f); // the walk into the room ends before the next tap
         Assert.False(tall.GetComponent<Collider2D>().enabled);
         Assert.Equal(0f, tall.GetComponentInChildren<tk2dSprite>().color.a);
 
