@@ -455,9 +455,10 @@ public class Enemy : EntityMobile, IBubbleTarget {
 			hitGuide.Play(attackCenter);
 		}
 
-		// Touch attackers, with a hitRange of 0.1 or less, turn toward the target and then, after
-		// the delay, land only within range * 1.2, which is 1.2 units for range 1.
-		if (hitRange <= 0.1f) {
+		// Touch attackers, with a hitRange of 0.1 or less, turn toward the target (if it still
+		// exists) and then, after the delay, land only within range * 1.2, which is 1.2 units for
+		// range 1.
+		if (hitRange <= 0.1f && target != null) {
 			Facing = target.pos - pos;
 		}
 
