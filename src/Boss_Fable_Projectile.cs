@@ -13,6 +13,7 @@ public class Boss_Fable_Projectile : MonoBehaviour {
 	private Vector3 targetPos;
 	private Vector3 perpendicular;
 	private float sinTimer;
+	private Tween travelTween;
 
 	private void Awake () {
 		rb = GetComponent<Rigidbody2D> ();
@@ -27,8 +28,8 @@ public class Boss_Fable_Projectile : MonoBehaviour {
 		sinTimer = 0.0f;
 		targetPos = transform.position;
 		// The tweened base point travels 30 units along dir and the projectile is destroyed at the
-		// end.
-		DOTween.To(()=> targetPos, x=> targetPos = x, transform.position + dir * 30, speed).SetSpeedBased (true).OnComplete (Death);
+		// end; a projectile destroyed before then kills the tween in OnDestroy.
+		travelTween = DOTween.To(()=> targetPos, x=> targetPos = x, transform.position + dir * 30, speed).SetSpeedBased (true).OnComplete (Death);
 	}
 
 	public void LateUpdate () {
@@ -43,5 +44,9 @@ public class Boss_Fable_Projectile : MonoBehaviour {
 
 	public void Death () {
 		Destroy (gameObject);
+	}
+
+	private void OnDestroy () {
+		travelTween.Kill ();
 	}
 }
