@@ -22,6 +22,7 @@ public class Boss_Fable_Trap : Entity, IBubbleTarget
     private List<Vector3> waypoints;
     private const float drawSpeed = 20f;
     private Coroutine drawRoutine;
+    private Tween drawTween;
 
     public void Start()
     {
@@ -63,7 +64,12 @@ public class Boss_Fable_Trap : Entity, IBubbleTarget
 
     private void HideGuide()
     {
-        if (drawRoutine != null) StopCoroutine(drawRoutine);
+        // The tween drawing the tip runs apart from the routine, so it is killed with it.
+        if (drawRoutine != null)
+        {
+            StopCoroutine(drawRoutine);
+            drawTween.Kill();
+        }
         drawRoutine = null;
         line.active = false;
     }
@@ -82,7 +88,7 @@ public class Boss_Fable_Trap : Entity, IBubbleTarget
                 int pointIndex = i; // Capture loop var for closure
                 // Each tween animates only the last point; once it arrives, a copy is added to
                 // become the new tip, so the line grows one segment per waypoint.
-                var t = DOTween.To(() => line.points3[pointIndex], point => line.points3[pointIndex] = point,
+                var t = drawTween = DOTween.To(() => line.points3[pointIndex], point => line.points3[pointIndex] = point,
                     waypoints[pointIndex], drawSpeed).SetSpeedBased().SetEase(Ease.Linear);
                 // SetUpdate(true) ignores time scale, so the guide keeps drawing while the game is
                 // paused or slowed.
