@@ -139,6 +139,13 @@ public class Boss_Fable_Trap : Entity, IBubbleTarget
         HideGuide();
     }
 
+    public void OnDestroy()
+    {
+        // The guide's line and its drawing go with the trap, whether it dies or its scene unloads.
+        HideGuide();
+        VectorLine.Destroy(ref line);
+    }
+
     public Vector3 BubblePos { get { return pos; } }
 
     public void BubbleTap()
