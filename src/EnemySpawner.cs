@@ -19,6 +19,12 @@ public class EnemySpawner : MonoBehaviour
 		GM.Z.OnNodeChange += OnNodeChange;
 	}
 
+	public void OnDestroy()
+	{
+		if (GM.Z != null)
+			GM.Z.OnNodeChange -= OnNodeChange;
+	}
+
 	void OnNodeChange(ZE.Node nextNode, NodeChange state)
 	{
 		if (state == NodeChange.Start) 
