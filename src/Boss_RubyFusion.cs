@@ -428,7 +428,8 @@ public class Boss_RubyFusion : Enemy
         yield return new WaitForSeconds(1);
         GM.C.CamFlash();
         r.enabled = true;
-        PlayAnim("Fuse", false, playbackBackwards: true);
+        // Forward, undoing the split; reset, as the split left Fuse the current animation.
+        PlayAnim("Fuse", false, true);
         yield return WaitForAnim();
 
         fsm.ChangeState(States.Scanning);
