@@ -104,14 +104,12 @@ public class Boss_Fable : Enemy {
         	--Health;
         }
 
-        // Not an else: a fire-type bomb hit moves the phase to Duplicate first and then passes
-        // this check too.
-        if (phase == Phases.Duplicate && type == DamageType.Fire) {
+        // Fire counts only once DuplicateRoutine has made the torch, so a fire-type bomb hit or
+        // fire landing while the bomb routine still runs takes no second health.
+        if (phase == Phases.Duplicate && type == DamageType.Fire && activeTorch != null) {
 			phase = Phases.Wait;
 			waitTimer = 5.0f;
         	duplicateHit = true;
-        	// activeTorch is only created in DuplicateRoutine, so fire damage reaching this branch
-        	// before that routine runs would find it null.
         	activeTorch.Death ();
         	activeTorch = null;
 			ZoneUI.I.BookShakeOff ();
@@ -304,8 +302,9 @@ public class Boss_Fable : Enemy {
     	ps.Stop ();
 		yield return 0;
 		// A timeout without a fire hit goes back to Idle in Duplicate phase after 2 seconds and
-		// repeats this routine.
-		waitTimer = 2.0f;
+		// repeats this routine; a fire hit keeps the damage handler's rest.
+		if (phase == Phases.Duplicate)
+			waitTimer = 2.0f;
 		fsm.ChangeState (States.Idle);
     }
 
@@ -357,14 +356,14 @@ public class Boss_Fable : Enemy {
 
 	        yield return new WaitForSeconds (2.0f);
 
-            // A new dud slot is only chosen when no live dud bomb exists, so an unexploded dud
-            // keeps its place and is not duplicated.
+            // A new dud slot is only chosen, and a dud dropped there, when no live dud bomb
+            // exists, so an unexploded dud keeps its place and is not duplicated.
             if (activeBomb == null || !activeBomb.col.enabled)
             	dudIndex = Random.Range (0, numBombs);
 	    	for (int i = 0; i < numBombs; i++) {
 	    		Vector3 dropPos = bombPattern.dropPositions[i];
 	    		if (i == dudIndex) {
-	                if (activeBomb == null) {
+	                if (activeBomb == null || !activeBomb.col.enabled) {
                         activeBomb = Instantiate(bombPrefab, dropPos, Quaternion.identity);
                         activeBomb.Spawn(false);
                         UpdateAstarBounds(activeBomb.col, true);

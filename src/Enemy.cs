@@ -455,9 +455,10 @@ public class Enemy : EntityMobile, IBubbleTarget {
 			hitGuide.Play(attackCenter);
 		}
 
-		// Touch attackers, with a hitRange of 0.1 or less, turn toward the target and then, after
-		// the delay, land only within range * 1.2, which is 1.2 units for range 1.
-		if (hitRange <= 0.1f) {
+		// Touch attackers, with a hitRange of 0.1 or less, turn toward the target (if it still
+		// exists) and then, after the delay, land only within range * 1.2, which is 1.2 units for
+		// range 1.
+		if (hitRange <= 0.1f && target != null) {
 			Facing = target.pos - pos;
 		}
 
@@ -541,8 +542,11 @@ public class Enemy : EntityMobile, IBubbleTarget {
 		StopPathing();
 
 		GM.S.PlayEffectOnce(GM.S.Lib.poof);
-		poofEffect.gameObject.SetActive(true);
-		poofEffect.state.SetAnimation(0, "Poof", false);
+		// poofEffect is only made when a poofPrefab is set.
+		if (poofEffect != null) {
+			poofEffect.gameObject.SetActive(true);
+			poofEffect.state.SetAnimation(0, "Poof", false);
+		}
 
 		if (walkIsIdle) {
 			walkingEffectSrc.Stop();
@@ -551,8 +555,10 @@ public class Enemy : EntityMobile, IBubbleTarget {
 		// Without a bubble prefab there is no gem stage, so the poof effect is moved to the scene
 		// root to outlive the enemy, and the enemy dies at once.
 		if (bubblePrefab == null) {
-			poofEffect.transform.SetParent(null);
-			poofEffect.gameObject.AddComponent<AutoDestroySkeletonAnim>();
+			if (poofEffect != null) {
+				poofEffect.transform.SetParent(null);
+				poofEffect.gameObject.AddComponent<AutoDestroySkeletonAnim>();
+			}
 			Death();
 		} else {
 			PlayAnim("Gem", true, false);
@@ -575,7 +581,7 @@ public class Enemy : EntityMobile, IBubbleTarget {
 	public virtual void Poofed_Exit() {
 		gemTween.Rewind(true);
 		gameObject.layer = LayerMask.NameToLayer("Enemy");
-		poofEffect.gameObject.SetActive(false);
+		if (poofEffect != null) poofEffect.gameObject.SetActive(false);
 		// Leaving Poofed while bubbled goes straight into collection.
 		if (bubbled) {
 			BubbleTap();

@@ -53,6 +53,40 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => clear.activated, 2f));
     }
 
+    // A move walks its whole path: to a target nearer than one path segment, and along the last segment of a longer path.
+    [Fact]
+    public void MoveEndsAtItsTarget()
+    {
+        EnterZone("Zone_Enemies");
+        var e = Find<Enemy>("Enemy");
+        Assert.True(RunUntil(() => State(e) == Enemy.States.Attacking, 5f));
+        foreach (var step in new[] { new Vector3(0.3f, 0f), new Vector3(2f, 2f) }) {
+            var target = e.pos + step;
+            e.Move(target);
+            Assert.True(RunUntil(() => State(e) == Enemy.States.Idle, 3f));
+            Assert.True(Vector3.Distance(target, e.pos) < 0.1f, "stopped at " + e.pos + " for " + target);
+        }
+    }
+
+    // Pushed farther than maxPathDistance off its path, a mover steers back at the power it steers along it.
+    [Fact]
+    public void MoverOffItsPathSteersBack()
+    {
+        EnterZone("Zone_Enemies");
+        var prefab = Characters.Movement(2f);
+        prefab.maxPathDistance = 0.5f;
+        var body = new GameObject("Body");
+        body.transform.position = new Vector3(2f, 1f);
+        var p = body.AddComponent<Rigidbody2D>().AddChildPrefab(prefab);
+        p.TargetPos = new Vector3(7f, 1f);
+        p.canSearch = p.canMove = true;
+        Assert.True(RunUntil(() => p.HasPath, 1f));
+        p.canSearch = false;
+        body.transform.position += Vector3.up;
+        Commands.Wait(0.3f);
+        Assert.InRange(body.transform.position.y, 0.5f, 1.55f); // back near maxPathDistance of its path (y 1)
+    }
+
     [Fact]
     public void StunLastsByDamageTypeAndIsOnlyEverExtended()
     {
@@ -94,6 +128,24 @@ public class EnemyTests : GameTest
         Assert.True(RunUntil(() => State(e) != Enemy.States.Poofed, 1f));
         Assert.Equal(e.maxHealth, e.Health);
         Assert.Equal(LayerMask.NameToLayer("Enemy"), e.gameObject.layer);
+    }
+
+    // Without a poof effect a beaten enemy still turns into its gem and revives, and one without a gem stage dies.
+    [Fact]
+    public void EnemyWithoutPoofEffectStillPoofs()
+    {
+        EnterZone("Zone_Enemies");
+        var gem = Enemies.Setup<Enemy>(Build.Prefab("Gem"), 2, true);
+        var plain = Enemies.Setup<Enemy>(Build.Prefab("Plain"), 2, false);
+        gem.poofPrefab = plain.poofPrefab = null;
+        gem = Object.Instantiate(gem);
+        plain = Object.Instantiate(plain);
+        Commands.Frame();
+        gem.Hit(Steven, DamageType.Default, 2);
+        plain.Hit(Steven, DamageType.Default, 2);
+        Assert.Equal(Enemy.States.Poofed, State(gem));
+        Assert.True(RunUntil(() => plain == null, 1f));
+        Assert.True(RunUntil(() => State(gem) == Enemy.States.Attacking, 7f));
     }
 
     [Fact]
