@@ -19,11 +19,11 @@ namespace Fungus
         {
             // An empty name is silently skipped, without logging an error.
             if (!string.IsNullOrEmpty(objName)) {
-                GameObject createObject = GameObject.Find(objName);
-                if (createObject != null) {
+                GameObject destroyObject = GameObject.Find(objName);
+                if (destroyObject != null) {
                     // Destroy takes effect at the end of the frame, so commands later in the same
                     // frame can still find this object.
-                    GameObject.Destroy(createObject);
+                    GameObject.Destroy(destroyObject);
                 } else {
                     Debug.LogError("Error: Could not find object to destroy. " + objName);
                 }
