@@ -30,10 +30,10 @@ public class ItemsUI : MonoBehaviour
         for (int i = 0; i < 5; i++)
         {
             var index = Mathf.Min(i, 3);
-            whiteSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem("Sigil_White") > index);
-            yellowSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem("Sigil_Yellow") > index);
-            blueSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem("Sigil_Blue") > index);
-            pinkSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem("Sigil_Pink") > index);
+            whiteSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem(GM.ITEM_WHITE_SIGILS) > index);
+            yellowSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem(GM.ITEM_YELLOW_SIGILS) > index);
+            blueSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem(GM.ITEM_BLUE_SIGILS) > index);
+            pinkSigils.GetChild(i).gameObject.SetActive(GM.SG.GetItem(GM.ITEM_PINK_SIGILS) > index);
         }
 
         foreach (var slot in itemSlots)

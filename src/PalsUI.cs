@@ -49,7 +49,7 @@ public class PalsUI : MonoBehaviour
                 unlock++;
         }
 
-        GM.SG.SetItem("Pals", unlock);
+        GM.SG.SetItem(GM.ITEM_PALS_COUNT, unlock);
     }
     
     /// <summary>

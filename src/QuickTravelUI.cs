@@ -51,7 +51,7 @@ public class QuickTravelUI : MonoBehaviour {
         GM.C.TeleportAll(false);
         // Waits 1.2 seconds for the teleport effect before the zone loads.
         yield return new WaitForSeconds(1.2f);
-        GM.SG.SetItem("Steven_Health", 100); // Extra health for fighting monsters
+        GM.SG.SetItem(GM.ITEM_STEVEN_HEALTH, 100); // Extra health for fighting monsters
         ZoneManager.LoadZone(zone, entrance);
     }
 
