@@ -20,8 +20,7 @@ public class ByteSerializer {
 	}
 
 	public byte[] GetBytes() {
-		var a = this.bytes.ToArray();
-		return a;
+		return this.bytes.ToArray();
 	}
 
 	/// <summary>
@@ -62,7 +61,7 @@ public class ByteSerializer {
 
 	public bool GetBoolean() {
 		// Only the byte 1 reads as true. Any other value reads false.
-		var r = (this.read[this.marker] == (byte)1);
+		var r = (this.read[this.marker] == 1);
 		this.marker += 1;
 		return r;
 	}
