@@ -108,19 +108,19 @@ public class PauseUI : MonoBehaviour
     /// </summary>
     public void ItemEffect(string item)
     {
-        if (item == "Sigil_White")
+        if (item == GM.ITEM_WHITE_SIGILS)
         {
             ItemEffect(itemsUI.whiteSigils);
         }
-        else if (item == "Sigil_Yellow")
+        else if (item == GM.ITEM_YELLOW_SIGILS)
         {
             ItemEffect(itemsUI.yellowSigils);
         }
-        else if (item == "Sigil_Pink")
+        else if (item == GM.ITEM_PINK_SIGILS)
         {
             ItemEffect(itemsUI.pinkSigils);
         }
-        else if (item == "Sigil_Blue")
+        else if (item == GM.ITEM_BLUE_SIGILS)
         {
             ItemEffect(itemsUI.blueSigils);
         }

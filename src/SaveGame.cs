@@ -146,7 +146,7 @@ public class SaveGame {
 		// Grants a container on every call while the count is exactly 4, so repeated calls at 4
 		// grant again.
 		if (this.GetItem(sigil) == 4) {
-			this.IncItem("Heart_Container", 1);
+			this.IncItem(GM.ITEM_HEART_CONTAINER, 1);
 
 			var s = (Steven)GM.C.Get(CharacterManager.Characters.Steven);
 			s.maxHealth += 4;
@@ -196,11 +196,11 @@ public class SaveGame {
 		} else {
 			this.timestamp = 0;
 			this.items = new Dictionary<string, int>();
-			this.SetItem("Steven_Health", 100);
+			this.SetItem(GM.ITEM_STEVEN_HEALTH, 100);
 
-			this.SetItem("Pals", 0);
+			this.SetItem(GM.ITEM_PALS_COUNT, 0);
 
-			this.SetItem("Costume_Selected", 0);
+			this.SetItem(GM.ITEM_COSTUME_SELECT, 0);
 
 			this.events = new Dictionary<string, bool>();
 			this.UnlockCharacter(CharacterManager.Characters.Steven);
@@ -251,7 +251,7 @@ public class SaveGame {
 
 
 		// Health resets to 100 on every load, whatever was saved.
-		this.SetItem("Steven_Health", 100);
+		this.SetItem(GM.ITEM_STEVEN_HEALTH, 100);
 
 		return true;
 	}

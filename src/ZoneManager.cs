@@ -95,13 +95,13 @@ public class ZoneManager : MonoBehaviour {
 		BombSpawner.Spawners_Activated = GM.SG.GetEvent ("State_BombSpawner", false);
 		if (nextZone == "Zone_Mysterious_Tree") {
 			switch (nextZoneEntrance) {
-			case "Gate_AA":
+			case GM.GATE_AA:
 				GM.SG.SetEvent ("State_Gate_AA", true);
 				break;
-			case "Gate_BB":
+			case GM.GATE_BB:
 				GM.SG.SetEvent ("State_Gate_BB", true);
 				break;
-			case "Gate_LL":
+			case GM.GATE_LL:
 				GM.SG.SetEvent ("State_Gate_LL", true);
 				break;
 			}
