@@ -40,7 +40,7 @@ public class WebPanelUI : MonoBehaviour {
         if (gameObject.activeSelf) {
             if (www.error != null) {
                 if (textFallback) {
-                    webView.LoadHTMLString(pptouText.text, url); ;
+                    webView.LoadHTMLString(pptouText.text, url);
                 } else {
                     webView.LoadHTMLString("Error: Could not load URL.", url);
                 }
