@@ -151,7 +151,7 @@ public class Connie : CharacterEntity {
 	}
 
 	public void SelectSkin() {
-		if (GM.SG.GetItem("Costume_Selected") == 0)
+		if (GM.SG.GetItem(GM.ITEM_COSTUME_SELECT) == 0)
 		{
 			skAnim.skeleton.SetSkin("Normal");
 			skAnim.skeleton.SetSlotsToSetupPose();

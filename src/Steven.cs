@@ -24,7 +24,7 @@ public class Steven : CharacterEntity
         }
         set {
             health = Mathf.Clamp(value, 0, maxHealth);
-            GM.SG.SetItem("Steven_Health", health);
+            GM.SG.SetItem(GM.ITEM_STEVEN_HEALTH, health);
             ZoneUI.I.SetHealth(health, maxHealth);
         }
     }
@@ -62,9 +62,9 @@ public class Steven : CharacterEntity
         shallowWaterMask = LayerMask.GetMask("ShallowWaterSprite");
 
         // Each heart container adds 4 to max health.
-        maxHealth += (GM.SG.GetItem("Heart_Container")*4);
+        maxHealth += (GM.SG.GetItem(GM.ITEM_HEART_CONTAINER)*4);
 
-        Health = Mathf.Min(maxHealth, GM.SG.GetItem("Steven_Health"));
+        Health = Mathf.Min(maxHealth, GM.SG.GetItem(GM.ITEM_STEVEN_HEALTH));
     }
 
     void AnimStart (TrackEntry trackEntry) {
@@ -138,7 +138,7 @@ public class Steven : CharacterEntity
     }
 
     public void SelectSkin() {
-        if (GM.SG.GetItem("Costume_Selected") == 0) {
+        if (GM.SG.GetItem(GM.ITEM_COSTUME_SELECT) == 0) {
             skAnim.skeleton.SetSkin("Normal");
             skAnim.skeleton.SetSlotsToSetupPose();
         }
