@@ -153,9 +153,9 @@ public class CharacterManager : MonoBehaviour
 	/// destroying any existing instance.
 	/// </summary>
 	public void DialogSpawnCharacter(Characters id, Vector3 pos){
-		var bornOnTheBattlefield = characterPrefabs.First(e => e.id == id);
-		var character = Instantiate(bornOnTheBattlefield);
-		character.name = bornOnTheBattlefield.name;
+		var prefab = characterPrefabs.First(e => e.id == id);
+		var character = Instantiate(prefab);
+		character.name = prefab.name;
 		chars[(int)character.id] = character;
 		character.transform.position = pos;
 
