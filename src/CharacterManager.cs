@@ -120,7 +120,7 @@ public class CharacterManager : MonoBehaviour
 		}
 		
 		// Ids 0 and 1 are humans, so a lastGem of 0 or 1 never selects a gem.
-		if(GM.SG.lastGem > 1 //greater than connie
+		if(GM.SG.lastGem > (int)Characters.Connie //greater than connie
 		&& chars[GM.SG.lastGem] != null){
 			activeGem = (CharacterGem)chars[GM.SG.lastGem];
 		}
@@ -160,7 +160,7 @@ public class CharacterManager : MonoBehaviour
 		character.transform.position = pos;
 
 		// The previous active gem jumps out so only one gem is on screen.
-		if((int)character.id > 1){ //greater than connie
+		if(character.id > Characters.Connie){ //greater than connie
 			if(activeGem != null){ StartCoroutine(activeGem.JumpOut(false)); }
 			character.followDistance = character.radius * 6;
 			activeGem = (CharacterGem)character;
