@@ -119,17 +119,17 @@ public class AmethystRoll : CharacterSkill, IHitColliderPassthrough {
 
 		RaycastHit2D hit = Physics2D.CircleCast(rollStartPos, 0.5f, rollDir, rollMaxRange, obstacleMask);
 
-		Vector3 throwEndPos;
+		Vector3 rollEndPos;
 		if (hit.collider != null) {
 			// Stops half a unit past the cast centroid, matching the 0.5 cast radius.
-			throwEndPos = (Vector3)hit.centroid + rollDir * 0.5f;
+			rollEndPos = (Vector3)hit.centroid + rollDir * 0.5f;
 		} else {
-			throwEndPos = rollStartPos + rollDir * rollMaxRange;
+			rollEndPos = rollStartPos + rollDir * rollMaxRange;
 		}
 
-		float dist = Vector3.Distance(rollStartPos, throwEndPos);
+		float dist = Vector3.Distance(rollStartPos, rollEndPos);
 		// Duration scales with distance: a full rollRange takes 0.4 s, half of it 0.2 s.
-		rollTween = owner.transform.DOMove(throwEndPos, (0.4f) * (dist / rollRange)).SetEase(Ease.Linear);
+		rollTween = owner.transform.DOMove(rollEndPos, (0.4f) * (dist / rollRange)).SetEase(Ease.Linear);
 		yield return rollTween.WaitForCompletion();
 		rollTween = null;
 
