@@ -31,7 +31,7 @@ public class GarnetPickup : CharacterSkill {
 	}
 
 	public void Start() {
-		GM.Z.OnNodeChange += new ZoneManager.OnNodeChangedHandler(OnNodeChange);
+		GM.Z.OnNodeChange += OnNodeChange;
 	}
 
 	public bool Grabbing { get { return grabbedThrowable != null; } }
