@@ -41,8 +41,7 @@ public class InteractableItem : EntityInteractable {
 		if(!restore) {
 			GM.SG.IncItem(item, 1);
 			
-			// Assumes the sprite is a tk2dSprite.
-			yield return (sp as tk2dSprite).DOFade(0f, 0.2f).WaitForCompletion();
+			yield return sp.DOFade(0f, 0.2f).WaitForCompletion();
 
 			ZoneUI.I.Pause();
 			PauseUI.I.ItemEffect(item);
