@@ -52,25 +52,25 @@ public class Platform : EntityInteractable
 
     private void UpdateState(bool restore)
     {
-        // The platform is down when startUp differs from the trigger's state: startUp true with
-        // the trigger off means down, startUp false with the trigger on means down.
-        bool startDown = !(startUp == trigger.activated);
+        // The platform is up when startUp differs from the trigger's state: startUp true with
+        // the trigger off means up, startUp false with the trigger on means up.
+        bool up = !(startUp == trigger.activated);
 
         if(restore)
         {
             // On restore the tween jumps straight to its end state, with no sound, so loading a
             // saved state does not replay the movement.
-            platformTween.fullPosition = startDown ? 0 : 1;
+            platformTween.fullPosition = up ? 0 : 1;
         }
         else
         {
             GM.S.PlayEffectOnce(toggleSnd);
-            if (startDown) platformTween.PlayBackwards();
+            if (up) platformTween.PlayBackwards();
             else platformTween.PlayForward();
         }
 
         // Pathfinding bounds follow the platform's collider, walkable only while it is up.
-        UpdateAstarBounds(col, !startDown);
+        UpdateAstarBounds(col, !up);
     }
 
     private void OnDrawGizmos()
