@@ -12,8 +12,8 @@ public class ActivateablePressure : Activateable
 
 	public void OnTriggerStay2D(Collider2D coll) 
 	{
-		Throwable thrwbl = coll.GetComponent<Throwable>();
-		if (thrwbl != null)
+		Throwable throwable = coll.GetComponent<Throwable>();
+		if (throwable != null)
         {
             Bounds b = entity.col.bounds;
             Bounds bb = coll.bounds;
