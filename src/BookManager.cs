@@ -125,7 +125,7 @@ public class BookManager : MonoBehaviour
         BookSequenceTarget[] seqTargets = new BookSequenceTarget[SEQ_COUNT];
         // Each of the four drawn points must hit a sequence target; the search stops at the first
         // miss.
-        for (int i = 0; i < SEQ_COUNT && valid != false; i++)
+        for (int i = 0; i < SEQ_COUNT && valid; i++)
         {
             seqTargets[i] = FindBookTarget<BookSequenceTarget>(gdata.points[i], false);
             if (!seqTargets[i])
