@@ -12,11 +12,11 @@ public class DebugText : MonoBehaviour
     public Text txt;
     private float _showTimer;
 
-    public static void Show(object obj, float duration = 0.2f)
+    public static void Show(object message, float duration = 0.2f)
     {
         if (_instance != null)
         {
-            _instance.txt.text = obj.ToString();
+            _instance.txt.text = message.ToString();
             _instance._showTimer = duration;
         }
     }
