@@ -74,9 +74,8 @@ public class Enemy : EntityMobile, IBubbleTarget {
 	public override void Awake() {
 		base.Awake();
 
-		// The bob distance reuses SHIELD_STUN_TIME as a length along the sprite's local up. The
-		// tween is built once and rewound, so it sits at its start until a poof plays it.
-		gemTween = spTransform.DOBlendableLocalMoveBy(spTransform.localRotation * Vector3.up * SHIELD_STUN_TIME, 2)
+		// The tween is built once and rewound, so it sits at its start until a poof plays it.
+		gemTween = spTransform.DOBlendableLocalMoveBy(spTransform.localRotation * Vector3.up * 0.4f, 2)
 			.SetEase(Ease.InOutSine)
 			.SetLoops(-1, LoopType.Yoyo);
 		gemTween.Rewind();
@@ -621,8 +620,8 @@ public class Enemy : EntityMobile, IBubbleTarget {
 		// The gem bob is killed so it does not fight the rise tween on the same transform.
 		gemTween.Kill();
 		GM.S.PlayEffectOnce(GM.S.Lib.bubbleUp);// audio: bubble pop
-		tr.DOScale(new Vector3(0, 2, 1), DEFAULT_STUN_TIME).SetEase(Ease.InBack);
-		yield return spTransform.DOLocalMoveY(1, DEFAULT_STUN_TIME).SetEase(Ease.InBack).WaitForCompletion();
+		tr.DOScale(new Vector3(0, 2, 1), 0.2f).SetEase(Ease.InBack);
+		yield return spTransform.DOLocalMoveY(1, 0.2f).SetEase(Ease.InBack).WaitForCompletion();
 		Death();
 	}
 	#endregion
