@@ -49,7 +49,7 @@ public class BombSpawner : EntityInteractable {
 
 	void RespawnBomb() {
 
-		currentBomb = Instantiate(bombPrefab, bombSpawnPoint.position, bombSpawnPoint.rotation) as Bomb;
+		currentBomb = Instantiate(bombPrefab, bombSpawnPoint.position, bombSpawnPoint.rotation);
 		currentBomb.Spawn(false);
 
 		respawnTimer = respawnDelay;

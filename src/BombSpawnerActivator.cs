@@ -28,8 +28,6 @@ public class BombSpawnerActivator : EntityInteractable {
 	}
 
 	void UpdateSprite() {
-		// Assumes the sprite is a tk2dBaseSprite; any other type gives null here.
-		tk2dBaseSprite thissprite = sp as tk2dBaseSprite;
-		thissprite.color = activateable.activated ? Color.white : inactiveColor;
+		sp.color = activateable.activated ? Color.white : inactiveColor;
 	}
 }

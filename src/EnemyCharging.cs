@@ -65,7 +65,7 @@ public class EnemyCharging : Enemy, IHitColliderPassthrough {
 		bool hitObstacle = false;
 		RaycastHit2D hit = Physics2D.CircleCast(pos, radius, attackDir, chargeMaxRange, obstacleMask);
 		if (hit.collider != null) {
-			attackPos = (Vector2)hit.centroid;
+			attackPos = hit.centroid;
 			attackDir = (attackPos - pos);
 			hitObstacle = true;
 		}

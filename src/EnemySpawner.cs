@@ -55,8 +55,8 @@ public class EnemySpawner : MonoBehaviour
 		{
 			ZE.Node currentNode = GM.Z.CurrentNode;
 			// Spawns on a random point of the current node's perimeter, not at the spawner.
-			Vector3 spawnPos = (Vector3)currentNode.NodeRect.RandomPerimeterPoint();
-			Enemy e = (Enemy)Instantiate(enemyPrefab, spawnPos, Quaternion.identity);
+			Vector3 spawnPos = currentNode.NodeRect.RandomPerimeterPoint();
+			Enemy e = Instantiate(enemyPrefab, spawnPos, Quaternion.identity);
 			e.name = enemyPrefab.name;
 			e.Spawn();
 			enemies.Add(e);
