@@ -278,8 +278,7 @@ public class Boss_Jasper : Enemy, IHitColliderPassthrough
             block.entity.ResetParent();
             block.entity.ResetRotation();
 
-            var blockTween = block.transform.DOBlendableMoveBy(new Vector3(0, 10, -10), 0.5f).WaitForCompletion();
-            yield return blockTween;
+            yield return block.transform.DOBlendableMoveBy(new Vector3(0, 10, -10), 0.5f).WaitForCompletion();
 
             // The final throw lands on Jasper himself, and only while no block is left, so one
             // block ends up beside him as an obstacle.
