@@ -81,8 +81,8 @@ public class Boss_RubyPiece : Enemy
         }
         else
         {
-            var r = GM.Z.CurrentNode.NodeRect;
-            pathing.TargetPos = new Vector3(Random.Range(r.xMin, r.xMax), Random.Range(r.yMin, r.yMax));
+            var rect = GM.Z.CurrentNode.NodeRect;
+            pathing.TargetPos = new Vector3(Random.Range(rect.xMin, rect.xMax), Random.Range(rect.yMin, rect.yMax));
         }
     }
 
