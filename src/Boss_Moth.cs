@@ -73,7 +73,7 @@ public class Boss_Moth : Enemy
 
     public override void Attacking_Update()
     {
-        // Create first orb quicly
+        // Create first orb quickly
         spawnTimer -= Time.deltaTime;
 
         // Summon orb on timer
