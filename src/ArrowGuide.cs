@@ -27,7 +27,7 @@ public class ArrowGuide:MonoBehaviour
 			// scale instead, e.g. size 0.75 gives width 150 and scale 0.5.
 			if (value < 1.5f)
 			{
-				arrow.dimensions = new Vector2(LERP_SPEED, 50);
+				arrow.dimensions = new Vector2(150, 50);
 				transform.localScale = new Vector3(value/1.5f, 1, 1);
 			}
 			else
