@@ -13,7 +13,6 @@ public class Entity : MonoBehaviour {
     public ParticleSystem deathParticles;
     public tk2dSpriteAnimator deathAnim;
     public bool deathEffectsEnabled { get; set; }
-    public bool DeathEffectsEnabled { get { return deathEffectsEnabled; } set { deathEffectsEnabled = value; } }
 
     public tk2dSprite[] spSecondary;
 
@@ -149,8 +148,7 @@ public class Entity : MonoBehaviour {
     }
 
     private void DisableEntityBehaviors() {
-        EntityBehavior[] eb = behaviors;
-        foreach(EntityBehavior e in eb) {
+        foreach(EntityBehavior e in behaviors) {
             e.enabled = false;
         }
     }
