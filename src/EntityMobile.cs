@@ -68,7 +68,7 @@ public class EntityMobile : Entity {
             if (hits > 0)
                 rb.MovePosition(results[0].centroid);
             else
-                rb.MovePosition(rb.position + (Vector2)(knockback ?? Vector3.zero));
+                rb.MovePosition(rb.position + (Vector2)kb);
         }
     }
 

@@ -51,7 +51,7 @@ public class Throwable : EntityBehavior
         Vector3 pos = entity.transform.position;
 		// Flight starts at the thrower's sprite height, with the sprite offset giving the visual
 		// lift.
-		pos.y = throwSource.spTransform.transform.position.y;
+		pos.y = throwSource.spTransform.position.y;
 		pos.z = 0;
 		entity.transform.position = pos;
         entity.spTransform.localPosition = startOffset;
