@@ -48,7 +48,6 @@ namespace Pathfinding
                 // never removed.
                 for (int j = 0; j < _nodes.Count - 2;)
                 {
-                    System.Diagnostics.Stopwatch timer = System.Diagnostics.Stopwatch.StartNew();
                     Vector3 v1 = _nodes[j];
                     Vector3 v2 = _nodes[j + 2];
 
@@ -56,7 +55,6 @@ namespace Pathfinding
                         _nodes.RemoveAt(j + 1);
                     else
                         j++;
-                    timer.Stop();
                 }
             }
 
