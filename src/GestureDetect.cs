@@ -401,12 +401,12 @@ public class GestureDetect : MonoBehaviour
 		{
 			for (int i = 2; i < segmentPoints.Count; i++)
 			{
-				var ccwVec          = Vector3.Normalize(segmentPoints[i - 1] - segmentPoints[i - 2]);
+				var prevSegment     = Vector3.Normalize(segmentPoints[i - 1] - segmentPoints[i - 2]);
 				var newSegment      = Vector3.Normalize(segmentPoints[i] - segmentPoints[i - 1]);
 				// For unit vectors, the z component of the cross product is the sine of the turn
 				// angle. A value of 0.18 allows about 10 degrees before the stroke stops counting
 				// as straight.
-				var zVecOrthogonal  = Vector3.Cross(ccwVec, newSegment);
+				var zVecOrthogonal  = Vector3.Cross(prevSegment, newSegment);
 				float zNormal       = Mathf.Abs(zVecOrthogonal.z);
 
 				if (zNormal > 0.18f)
@@ -527,10 +527,10 @@ public class GestureDetect : MonoBehaviour
 
 					// The sign only counts turning direction. The total of the signs equals the
 					// step count i only if no step reversed.
-					int dot = (Vector3.Cross(p1, p2).z) > 0f ? -1 : 1;
+					int turn = (Vector3.Cross(p1, p2).z) > 0f ? -1 : 1;
 					float angle = Vector2.Angle(p1, p2);
 
-					dir += dot;
+					dir += turn;
 					totalAngle += angle;
 
 					//All segments so far turn the same way
@@ -687,7 +687,7 @@ public class GestureDetect : MonoBehaviour
 		if (numSegments > 2 && numSegments < 6)
 		{
 			// A stroke counts as closed when its last point is within one unit of its first.
-			var circleCircum = Vector3.Distance(segmentPoints[0], segmentPoints.Last1()) < 1f;
+			var closed = Vector3.Distance(segmentPoints[0], segmentPoints.Last1()) < 1f;
 			var segmentDirs = new Dir[numSegments];
 			for (int i = 0; i < numSegments; i++)
 			{
@@ -697,7 +697,7 @@ public class GestureDetect : MonoBehaviour
 			//3 segments: closed triangle, or alternating odd-even-odd
 			if (numSegments == 3)
 			{
-				if (circleCircum)
+				if (closed)
 				{
 					resultShape = GestureShape.Illusion;
 					startPoint = (segmentPoints[0] + segmentPoints[1] + segmentPoints[2]) / 3;
@@ -723,7 +723,7 @@ public class GestureDetect : MonoBehaviour
 			}
 
 			//Time, 4 segs, closed loop
-			else if (numSegments == 4 && circleCircum)
+			else if (numSegments == 4 && closed)
 			{
 				bool showResult = true;
 				bool showResultRev = true;
@@ -760,7 +760,7 @@ public class GestureDetect : MonoBehaviour
 			//Navigation
 			else if (numSegments == 5)
 			{
-				if (circleCircum)
+				if (closed)
 				{
 					bool showResult = true;
 					bool showResultRev = true;
