@@ -360,7 +360,7 @@ public class CharacterManager : MonoBehaviour
 		if(transitionPath.error)
 			newGemPos = stevenPos;
 		else
-			newGemPos = transitionPath.vectorPath.Last1();
+			newGemPos = transitionPath.vectorPath.Last();
 		
 		//Jump In
 		GM.S.PlayEffectOnce(GM.S.Lib.gemIn);

@@ -24,7 +24,7 @@ public static class ClassExtensions {
 		}
 	}
 
-	public static T Last1<T>(this List<T> list) {
+	public static T Last<T>(this List<T> list) {
 		return list[list.Count - 1];
 	}
 

@@ -393,7 +393,7 @@ public class GestureDetect : MonoBehaviour
 		GestureShape resultShape = GestureShape.Unknown;
 
 		Vector3 startPoint = segmentPoints[0];
-		Vector3 endPoint   = segmentPoints.Last1();
+		Vector3 endPoint   = segmentPoints.Last();
 
 		//Check if line: all segments remain on same angle
 		bool isLine = true;
@@ -421,7 +421,7 @@ public class GestureDetect : MonoBehaviour
 		{
 			// While the pull-back override holds, the measurement runs to the latest point instead
 			// of the first corner, so the pull keeps following the finger.
-			Vector3 pullbackPoint = (!pullbackOverride ? segmentPoints[1] : segmentPoints.Last1());
+			Vector3 pullbackPoint = (!pullbackOverride ? segmentPoints[1] : segmentPoints.Last());
 			Vector3 touchDelta = pullbackPoint - segmentPoints[0];
 
 			// Strokes under one world unit count as taps.
@@ -572,8 +572,8 @@ public class GestureDetect : MonoBehaviour
 		GestureShape 	resultShape = GestureShape.Unknown;
 		Vector3 		startPoint1 = firstSegmentPoints[0],
 						startPoint2 = secondSegmentPoints[0],
-						endPoint1 	= firstSegmentPoints.Last1(),
-						endPoint2 	= secondSegmentPoints.Last1();
+						endPoint1 	= firstSegmentPoints.Last(),
+						endPoint2 	= secondSegmentPoints.Last();
 
 
 		var startVec = (secondSegmentPoints[0] - firstSegmentPoints[0]);
@@ -682,12 +682,12 @@ public class GestureDetect : MonoBehaviour
 		GestureShape resultShape = GestureShape.Unknown;
 
 		Vector3 startPoint = segmentPoints[0];
-		Vector3 endPoint   = segmentPoints.Last1();
+		Vector3 endPoint   = segmentPoints.Last();
 
 		if (numSegments > 2 && numSegments < 6)
 		{
 			// A stroke counts as closed when its last point is within one unit of its first.
-			var closed = Vector3.Distance(segmentPoints[0], segmentPoints.Last1()) < 1f;
+			var closed = Vector3.Distance(segmentPoints[0], segmentPoints.Last()) < 1f;
 			var segmentDirs = new Dir[numSegments];
 			for (int i = 0; i < numSegments; i++)
 			{
