@@ -27,7 +27,7 @@ public class ChestSkins : EntityInteractable {
 		// Until the unlock dialog has played, all four sigil counts must be exactly 4; otherwise
 		// the chest resets so it can be tried again.
 		if(!GM.SG.DialogPlayed("SkinsUnlocked")) {
-			if(GM.SG.GetItem("Sigil_Yellow") != 4 || GM.SG.GetItem("Sigil_Blue") != 4 || GM.SG.GetItem("Sigil_White") != 4 || GM.SG.GetItem("Sigil_Pink") != 4) {
+			if(GM.SG.GetItem(GM.ITEM_YELLOW_SIGILS) != 4 || GM.SG.GetItem(GM.ITEM_BLUE_SIGILS) != 4 || GM.SG.GetItem(GM.ITEM_WHITE_SIGILS) != 4 || GM.SG.GetItem(GM.ITEM_PINK_SIGILS) != 4) {
 				activateable.activated = false;
 				GM.D.ShowDialog("SkinsLocked", false);
 				yield break;
@@ -50,7 +50,7 @@ public class ChestSkins : EntityInteractable {
 		GM.S.PlayEffectOnce(zipSnd);
 
 		// Toggles between costume 0 and 1; any other stored value becomes 0.
-		GM.SG.SetItem("Costume_Selected", GM.SG.GetItem("Costume_Selected") == 0 ? 1 : 0);
+		GM.SG.SetItem(GM.ITEM_COSTUME_SELECT, GM.SG.GetItem(GM.ITEM_COSTUME_SELECT) == 0 ? 1 : 0);
 		GM.C.Get(CharacterManager.Characters.Steven).SendMessage("SelectSkin");
 		GM.C.Get(CharacterManager.Characters.Connie).SendMessage("SelectSkin");
 

@@ -55,10 +55,10 @@ public class DebugUI : MonoBehaviour {
     public void UnlockAllPals()
     {
         // Four of each sigil colour are granted alongside marking every pal as found.
-        GM.SG.SetItem("Sigil_Blue", 4);
-        GM.SG.SetItem("Sigil_White", 4);
-        GM.SG.SetItem("Sigil_Pink", 4);
-        GM.SG.SetItem("Sigil_Yellow", 4);
+        GM.SG.SetItem(GM.ITEM_BLUE_SIGILS, 4);
+        GM.SG.SetItem(GM.ITEM_WHITE_SIGILS, 4);
+        GM.SG.SetItem(GM.ITEM_PINK_SIGILS, 4);
+        GM.SG.SetItem(GM.ITEM_YELLOW_SIGILS, 4);
 
         foreach (var pal in palData.pals)
         {
